@@ -1,0 +1,12 @@
+namespace Cyrodor.Client.Factories.PageFactories
+{
+    public interface IPageFactory<out T> : IPageFactory
+    {
+        T GetPage();
+    }
+
+    public interface IPageFactory<out T, K> : IPageFactory
+    {
+        T GetPage(K options);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Cyrodor.Client.Platforms.Android.Services.Interfaces
+{
+    public interface IClearCacheServiceHandler
+    {
+        void ClearCache();
+    }
+}

@@ -1,0 +1,31 @@
+using CommunityToolkit.Maui.Converters;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using System.Resources;
+using System;
+
+namespace Cyrodor.Client.Services;
+
+[ContentProperty(nameof(Name))]
+public class XamlTranslateExtension : IMarkupExtension<BindingBase>
+{
+    public string Name { get; set; }
+
+    public BindingBase ProvideValue(IServiceProvider serviceProvider)
+    {
+        
+        var binding = new Binding
+        {
+            Mode = BindingMode.OneWay,
+            Path = "[" + Name + "]",
+            Source = LocalizationResourceManager.Instance
+        };
+        
+       return binding;
+    }
+
+    object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider)
+    {
+        return ProvideValue(serviceProvider);
+    }
+}

@@ -1,0 +1,47 @@
+using Cyrodor.Client.Data.Dtos;
+using Cyrodor.Client.Data.Models;
+using Cyrodor.Client.Factories.PageFactories;
+using Cyrodor.Client.Factories.ViewModelFactories;
+using Cyrodor.Client.ViewModels;
+using System.Linq;
+
+namespace Cyrodor.Client.Views.Modals;
+
+public partial class AddCrewModal : ContentPage
+{
+	private readonly PageFactory _pageFactory;
+	public AddCrewModalViewModel ViewModel => BindingContext as AddCrewModalViewModel;
+
+	public AddCrewModal(ViewModelFactory viewModelFactory, PageFactory pageFactory, AddCrewModalOptions options)
+	{
+		InitializeComponent();
+		_pageFactory = pageFactory;
+		BindingContext = viewModelFactory.Get<AddCrewModalViewModel>();
+		ViewModel.WorkOrderId = options.WorkOrderId;
+	}
+
+	private async void OnDoneClicked(object sender, EventArgs e)
+	{
+		ViewModel.IsBusy = true;
+		var employeesRequiringAcknowledgement = await ViewModel.GetEmployeesRequiringHeatAcknowledgement();
+		if (employeesRequiringAcknowledgement.Any())
+		{
+			await Navigation.PushModalAsync(_pageFactory.Get<HeatStressAcknowledgement, HeatStressAcknowledgementData>(new HeatStressAcknowledgementData
+			{
+				EmployeesRequiringAcknowledgement = employeesRequiringAcknowledgement
+			}));
+
+			ViewModel.IsBusy = false;
+			return;
+		}
+
+		await ViewModel.AddCrewMembers();
+		ViewModel.IsBusy = false;
+
+		await Navigation.PopModalAsync();
+	}
+	private async void OnCancelClicked(object sender, EventArgs e)
+	{
+		await Navigation.PopModalAsync();
+	}
+}

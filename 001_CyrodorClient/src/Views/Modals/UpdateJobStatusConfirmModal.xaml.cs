@@ -1,0 +1,44 @@
+using Cyrodor.Client.ViewModels;
+using Cyrodor.Client.Data.Dtos;
+using Cyrodor.Client.Factories.PageFactories;
+using Cyrodor.Client.Data.Models;
+using Cyrodor.Client.Factories.ViewModelFactories;
+using Cyrodor.Client.Views.Base;
+using Cyrodor.Client.Enums;
+
+namespace Cyrodor.Client.Views.Modals
+{
+    public partial class UpdateJobStatusConfirmModal : ContentPage
+    {
+        private readonly PageFactory _pageFactory;
+
+        public UpdateJobStatusConfirmModalViewModel ViewModel => BindingContext as UpdateJobStatusConfirmModalViewModel;
+
+        public UpdateJobStatusConfirmModal(ViewModelFactory viewModelFactory, UpdateJobStatusConfirmModalOptions options, PageFactory pageFactory)
+        {
+            InitializeComponent();
+            _pageFactory = pageFactory;
+            this.BindingContext = viewModelFactory.Get<UpdateJobStatusConfirmModalViewModel>();
+            ViewModel.WorkOrderId = options.WorkOrderId;
+            ViewModel.Action = options.action;
+        }
+
+        private async void OnCancelClicked(object sender, EventArgs e)
+        {
+            await Navigation.PopModalAsync();
+        }
+
+        private async void OnYesClicked(object sender, EventArgs e)
+        {
+            var employeesRequiringAcknowledgement = await ViewModel.UpdateJobState();
+            if(employeesRequiringAcknowledgement.Any())
+            {
+                await Navigation.PushModalAsync(_pageFactory.Get<HeatStressAcknowledgement, HeatStressAcknowledgementData>(new HeatStressAcknowledgementData { EmployeesRequiringAcknowledgement = employeesRequiringAcknowledgement }));
+                return;
+            }
+
+            await Navigation.PopModalAsync();
+        }
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace Cyrodor.Client.Data.Models.Weather;
+
+public class Coord
+{
+
+
+    public double lon { get; set; }
+    public double lat { get; set; }
+}

@@ -1,0 +1,90 @@
+using System;
+using Cyrodor.Domain.Enums;
+
+namespace Cyrodor.Domain.Models
+{
+    /// <summary>
+    /// As a record, two entries are equal when all their properties match. The end coordinates,
+    /// Service, Customer, ShouldHaveMaterial and InitialStartTime have setters, so changing them
+    /// changes equality and the hash code of an entry already held in a hash-based collection.
+    /// </summary>
+    public record JobEntry
+    {
+        public int Id { get; init; }
+        public string UniqueId { get; init; }
+        public int WorkOrderId { get; init; }
+        public int EmployeeId { get; init; }
+        public DateTime StartTime { get; init; }
+        public DateTime? EndTime { get; init; }
+        public string PhoneNumber { get; init; }
+        public string MAC { get; init; }
+        public string OSVersion { get; init; }
+        public string AppVersion { get; init; }
+        public double? StartLatitude { get; init; }
+        public double? EndLatitude { get; set; }
+        public double? StartLongitude { get; init; }
+        public double? EndLongitude { get; set; }
+        public DateTime? CreateDate { get; init; }
+        public bool? IsComplete { get; init; }
+        public DateTime? ExportDate { get; init; }
+        public string Comment { get; init; }
+        public bool? IsCustomer { get; init; }
+        public JobType Type { get; init; }
+        public long? LoggedInUserId { get; init; }
+        public string TruckNumber { get; init; }
+        public string Service { get; set; }
+        public string Customer { get; set; }
+        public bool ShouldHaveMaterial { get; set; }
+        public DateTime? InitialStartTime { get; set; }
+
+        /// <summary>
+        /// Copies every field except InitialStartTime into the older format. Plow and Salt both
+        /// become PlowAndSalt, so the original kind cannot be recovered from the result. Any
+        /// JobType value without a case here throws ArgumentOutOfRangeException, so a new job kind
+        /// needs its own mapping before it can be converted.
+        /// </summary>
+        public static JobEntryOld ToJobEntryOld(JobEntry oldEntry)
+        {
+            var jobEntryOld = new JobEntryOld
+            {
+                Id = oldEntry.Id,
+                UniqueId = oldEntry.UniqueId,
+                WorkOrderId = oldEntry.WorkOrderId,
+                EmployeeId = oldEntry.EmployeeId,
+                StartTime = oldEntry.StartTime,
+                EndTime = oldEntry.EndTime,
+                PhoneNumber = oldEntry.PhoneNumber,
+                MAC = oldEntry.MAC,
+                OSVersion = oldEntry.OSVersion,
+                AppVersion = oldEntry.AppVersion,
+                StartLatitude = oldEntry.StartLatitude,
+                EndLatitude = oldEntry.EndLatitude,
+                StartLongitude = oldEntry.StartLongitude,
+                EndLongitude = oldEntry.EndLongitude,
+                CreateDate = oldEntry.CreateDate,
+                IsComplete = oldEntry.IsComplete,
+                ExportDate = oldEntry.ExportDate,
+                Comment = oldEntry.Comment,
+                IsCustomer = oldEntry.IsCustomer,
+                Type = oldEntry.Type switch
+                {
+                    JobType.Plow => JobTypeOld.PlowAndSalt,
+                    JobType.Handwork => JobTypeOld.Handwork,
+                    JobType.Maintenance => JobTypeOld.Maintenance,
+                    JobType.ShopSaltLoader => JobTypeOld.ShopSaltLoader,
+                    JobType.Salt => JobTypeOld.PlowAndSalt,
+                    JobType.None => JobTypeOld.None,
+                    _ => throw new ArgumentOutOfRangeException()
+                },
+
+                LoggedInUserId = oldEntry.LoggedInUserId,
+                TruckNumber = oldEntry.TruckNumber,
+                Service = oldEntry.Service,
+                Customer = oldEntry.Customer,
+                ShouldHaveMaterial = oldEntry.ShouldHaveMaterial
+            };
+
+            return jobEntryOld;
+        }
+    }
+}
