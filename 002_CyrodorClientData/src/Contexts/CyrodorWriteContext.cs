@@ -13,6 +13,8 @@ namespace Cyrodor.Client.Data.Contexts
         {
         }
 
+        public DbSet<ClientLocationTracking> LocationTrackingData { get; init; } = null!;
+
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
             modelBuilder.ApplyConfiguration(new JobTypeConfiguration());

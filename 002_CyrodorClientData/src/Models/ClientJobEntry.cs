@@ -228,7 +228,7 @@ public record ClientJobEntry : JobEntry, INotifyPropertyChanged
 
     private void OnPropertyChanged([CallerMemberName] string propertyName = "") => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
-    public ClientLocationTracking CreateLocationTrackingEntry(double? latitude, double? longitude, bool isStart)
+    public ClientLocationTracking CreateLocationTrackingEntry(double? latitude, double? longitude, bool isStart = false)
     {
         var trackingEntry = new ClientLocationTracking
         {

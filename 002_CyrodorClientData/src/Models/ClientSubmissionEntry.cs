@@ -4,17 +4,17 @@ namespace Cyrodor.Client.Data.Models;
 
 public record ClientSubmissionEntry : SubmissionEntry
 {
-    readonly List<ClientJobEntry> jobEntries;
+    List<ClientJobEntry> jobEntries;
     public List<ClientJobEntry> JobEntries
     {
         get => jobEntries;
-        init => jobEntries = value;
+        set => jobEntries = value;
     }
-    readonly List<ClientMaterialEntry> materialEntries;
+    List<ClientMaterialEntry> materialEntries;
     public List<ClientMaterialEntry> MaterialEntries
     {
         get => materialEntries;
-        init => materialEntries = value;
+        set => materialEntries = value;
     }
 
 	/// <summary>

@@ -38,9 +38,8 @@ namespace Cyrodor.Domain.Models
         public DateTime? InitialStartTime { get; set; }
 
         /// <summary>
-        /// Copies every field except InitialStartTime into the older format. Plow and Salt both
-        /// become PlowAndSalt, so the original kind cannot be recovered from the result. Any
-        /// JobType value without a case here throws ArgumentOutOfRangeException, so a new job kind
+        /// Copies every field except InitialStartTime into the older format. Plow becomes PlowOnly
+        /// and Salt becomes PlowAndSalt. Any JobType value without a case here throws ArgumentOutOfRangeException, so a new job kind
         /// needs its own mapping before it can be converted.
         /// </summary>
         public static JobEntryOld ToJobEntryOld(JobEntry oldEntry)
@@ -68,7 +67,7 @@ namespace Cyrodor.Domain.Models
                 IsCustomer = oldEntry.IsCustomer,
                 Type = oldEntry.Type switch
                 {
-                    JobType.Plow => JobTypeOld.PlowAndSalt,
+                    JobType.Plow => JobTypeOld.PlowOnly,
                     JobType.Handwork => JobTypeOld.Handwork,
                     JobType.Maintenance => JobTypeOld.Maintenance,
                     JobType.ShopSaltLoader => JobTypeOld.ShopSaltLoader,

@@ -68,8 +68,8 @@ namespace Cyrodor.Domain.Models
             public bool ShouldHaveMaterial { get; set; }
 
             /// <summary>
-            /// Copies every field unchanged except Type. PlowAndSalt and PlowOnly both become
-            /// JobType.Salt, so the two cannot be told apart afterwards. A JobTypeOld value with no
+            /// Copies every field unchanged except Type. PlowAndSalt becomes JobType.Salt and
+            /// PlowOnly becomes JobType.Plow. A JobTypeOld value with no
             /// case here, such as a cast integer or a newly added member, throws
             /// ArgumentOutOfRangeException. A null oldEntry throws NullReferenceException.
             /// </summary>
@@ -101,7 +101,7 @@ namespace Cyrodor.Domain.Models
                         JobTypeOld.Handwork => JobType.Handwork,
                         JobTypeOld.Maintenance => JobType.Maintenance,
                         JobTypeOld.ShopSaltLoader => JobType.ShopSaltLoader,
-                        JobTypeOld.PlowOnly => JobType.Salt,
+                        JobTypeOld.PlowOnly => JobType.Plow,
                         JobTypeOld.None => JobType.None,
                         _ => throw new ArgumentOutOfRangeException()
                     },

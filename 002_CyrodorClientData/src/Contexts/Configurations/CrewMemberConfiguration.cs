@@ -29,5 +29,6 @@ public class CrewMemberConfiguration : IEntityTypeConfiguration<ClientEmployee>
         builder.Ignore(i => i.VerificationState);
         builder.Ignore(i => i.IsSelected);
         builder.Ignore(i => i.ShouldBeEnabled);
+        builder.Ignore(i => i.AvailableLocations);
     }
 }

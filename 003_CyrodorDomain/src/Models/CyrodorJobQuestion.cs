@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Cyrodor.Domain.Models
 {
-    public record MtaJobQuestion
+    public record CyrodorJobQuestion
     {
         public int Id { get; init; }
         public int MmsQuestionId { get; init; }
@@ -20,9 +20,9 @@ namespace Cyrodor.Domain.Models
         /// Record equality compares this list by reference, so questions with identical follow-ups
         /// in separate lists are unequal.
         /// </summary>
-        public List<MtaJobQuestion> FollowupQuestions { get; set; }
+        public List<CyrodorJobQuestion> FollowupQuestions { get; set; }
 
-        public MtaJobQuestion()
+        public CyrodorJobQuestion()
         {
             Question = string.Empty;
             AnswerValueType = string.Empty;
@@ -30,7 +30,7 @@ namespace Cyrodor.Domain.Models
             // readers should handle both.
             DropdownAnswerOptions = string.Empty;
             QuestionCondition = string.Empty;
-            FollowupQuestions = new List<MtaJobQuestion>();
+            FollowupQuestions = new List<CyrodorJobQuestion>();
         }
     }
 }

@@ -4,9 +4,9 @@ using Cyrodor.Domain.Models;
 
 namespace Cyrodor.Client.Data.Contexts.Configurations
 {
-    public class MtaJobAnswerConfiguration : IEntityTypeConfiguration<MtaJobAnswer>
+    public class CyrodorJobAnswerConfiguration : IEntityTypeConfiguration<CyrodorJobAnswer>
     {
-        public void Configure(EntityTypeBuilder<MtaJobAnswer> builder)
+        public void Configure(EntityTypeBuilder<CyrodorJobAnswer> builder)
         {
             builder.ToTable("tblMtaJobAnswer");
             builder.HasKey(i=>i.Id);
@@ -14,7 +14,7 @@ namespace Cyrodor.Client.Data.Contexts.Configurations
             builder.Property(i=>i.Id);
             builder.Property(i=>i.QuestionId);
             builder.Property(i=>i.EmployeeId);
-            builder.Property(i=>i.MtaJobId);
+            builder.Property(i=>i.CyrodorJobId);
             builder.Property(i=>i.Answer);
             builder.Property(i=>i.AnswerDateTime);
         }

@@ -2,18 +2,18 @@ using System;
 
 namespace Cyrodor.Domain.Models
 {
-    public record MtaJobAnswer
+    public record CyrodorJobAnswer
     {
         public int Id { get; init; }
         public int QuestionId { get; init; }
         public int EmployeeId { get; init; }
-        public string MtaJobId { get; init; }
+        public string CyrodorJobId { get; init; }
         public string Answer { get; init; }
         public DateTime AnswerDateTime { get; init; }
 
-        public MtaJobAnswer()
+        public CyrodorJobAnswer()
         {
-            MtaJobId = string.Empty;
+            CyrodorJobId = string.Empty;
             Answer = string.Empty;
             // Set to the local clock when the object is built; an object initializer that sets
             // AnswerDateTime replaces it.

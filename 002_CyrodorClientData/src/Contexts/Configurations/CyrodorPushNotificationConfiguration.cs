@@ -5,7 +5,7 @@ using Cyrodor.Client.Data.Models;
 
 namespace Cyrodor.Client.Data.Contexts.Configurations
 {
-    public class MtaPushNotificationConfiguration : IEntityTypeConfiguration<ClientPushNotification>
+    public class CyrodorPushNotificationConfiguration : IEntityTypeConfiguration<ClientPushNotification>
     {
         public void Configure(EntityTypeBuilder<ClientPushNotification> builder)
         {

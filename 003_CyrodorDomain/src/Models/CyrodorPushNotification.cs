@@ -3,7 +3,7 @@ using System;
 
 namespace Cyrodor.Domain.Models
 {
-    public record MtaPushNotification
+    public record CyrodorPushNotification
     {
         public int NotificationId { get; init; }
         public string NotificationTitle { get; init; }
@@ -15,7 +15,7 @@ namespace Cyrodor.Domain.Models
         /// <summary>
         /// Text fields start empty so they are not null unless an initializer sets them so.
         /// </summary>
-        public MtaPushNotification()
+        public CyrodorPushNotification()
         {
             NotificationTitle = string.Empty;
             Notification = string.Empty;

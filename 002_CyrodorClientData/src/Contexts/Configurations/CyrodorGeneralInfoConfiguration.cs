@@ -4,9 +4,9 @@ using Cyrodor.Domain.Models;
 
 namespace Cyrodor.Client.Data.Contexts.Configurations
 {
-    public class MtaGeneralInfoConfiguration : IEntityTypeConfiguration<MtaGeneralConfiguration>
+    public class CyrodorGeneralInfoConfiguration : IEntityTypeConfiguration<CyrodorGeneralConfiguration>
     {
-        public void Configure(EntityTypeBuilder<MtaGeneralConfiguration> builder)
+        public void Configure(EntityTypeBuilder<CyrodorGeneralConfiguration> builder)
         {
             builder.ToTable("tblMtaGeneralConfiguration");
             builder.HasKey(i=>i.Id);

@@ -4,9 +4,9 @@ using Cyrodor.Domain.Models;
 
 namespace Cyrodor.Client.Data.Contexts.Configurations
 {
-    public class MtaJobQuestionConfiguration : IEntityTypeConfiguration<MtaJobQuestion>
+    public class CyrodorJobQuestionConfiguration : IEntityTypeConfiguration<CyrodorJobQuestion>
     {
-        public void Configure(EntityTypeBuilder<MtaJobQuestion> builder)
+        public void Configure(EntityTypeBuilder<CyrodorJobQuestion> builder)
         {
             builder.ToTable("tblMtaJobQuestion");
             builder.HasKey(i => i.Id);

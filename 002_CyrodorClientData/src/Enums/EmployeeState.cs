@@ -1,0 +1,7 @@
+namespace Cyrodor.Client.Data.Enums;
+
+public enum EmployeeState
+{
+    OffJob,
+    OnJob
+}

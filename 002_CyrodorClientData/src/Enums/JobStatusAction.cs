@@ -1,0 +1,8 @@
+namespace Cyrodor.Client.Data.Enums;
+
+public enum JobStatusAction
+{
+    None,
+    Pause,
+    Resume
+}

@@ -1,0 +1,10 @@
+namespace Cyrodor.Client.Data.Enums;
+
+public enum Language
+{
+    English,
+    Spanish,
+    Creole,
+    Filipino,
+    Burmese
+}

@@ -1,0 +1,7 @@
+namespace Cyrodor.Client.Data.Enums;
+
+public enum QuestionType
+{
+    JobStart,
+    JobStop
+}

@@ -1,0 +1,9 @@
+namespace Cyrodor.Client.Data.Enums;
+
+public enum TimeEnum
+{
+    Seconds,
+    Minutes,
+    Hours,
+    Days
+}

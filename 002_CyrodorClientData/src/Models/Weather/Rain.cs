@@ -1,0 +1,5 @@
+namespace Cyrodor.Client.Data.Models.Weather;
+
+public class Rain
+{
+}

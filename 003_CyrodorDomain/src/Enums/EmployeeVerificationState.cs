@@ -1,0 +1,8 @@
+namespace Cyrodor.Domain.Enums;
+
+public enum EmployeeVerificationState
+{
+    Undetermined,
+    Mismatch,
+    Verified
+}

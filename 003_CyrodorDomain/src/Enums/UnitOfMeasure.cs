@@ -1,0 +1,8 @@
+namespace Cyrodor.Domain.Enums;
+
+public enum UnitOfMeasure
+{
+    Friction,
+    Length,
+    FeetOverPole
+}

@@ -1,0 +1,7 @@
+namespace Cyrodor.Domain.Enums;
+
+public enum WorkOrderStatus
+{
+    Active = 1,
+    InProcess = 2
+}
