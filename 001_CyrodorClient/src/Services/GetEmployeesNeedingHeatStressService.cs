@@ -3,7 +3,6 @@ using Cyrodor.Client.Data.ApiServices;
 using Cyrodor.Client.Data.Contexts;
 using Cyrodor.Client.Data.Dtos;
 using Cyrodor.Client.Data.Models.Weather;
-using Cyrodor.Client.Extensions;
 using Cyrodor.Domain.Enums;
 using System.Globalization;
 

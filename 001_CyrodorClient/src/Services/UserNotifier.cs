@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui;
 using CommunityToolkit.Maui.Core;
-using CommunityToolkit.Maui.Camera;
 
 namespace Cyrodor.Client.Services;
 

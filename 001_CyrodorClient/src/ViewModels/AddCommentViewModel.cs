@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Microsoft.EntityFrameworkCore;
 using Cyrodor.Client.Data.Contexts;
+using Cyrodor.Client.Data.Enums;
 using Cyrodor.Client.Data.Models;
 using Cyrodor.Domain.Models;
 
@@ -50,7 +51,7 @@ public class AddCommentViewModel: INotifyPropertyChanged
         await using var readContext = await _readContext.CreateDbContextAsync();
         // When several started or paused jobs exist, only the first one found supplies the note.
         // If none exists, Comment becomes null.
-        var existingJob = await readContext.Jobs.FirstOrDefaultAsync(i => i.WorkOrderId == WorkOrderId && (i.Status == JobStatus.Started || i.Status == JobStatus.Paused));
+        var existingJob = await readContext.Jobs.FirstOrDefaultAsync(i => i.WorkOrderId == WorkOrderId && (i.Status == JobStatus.Active || i.Status == JobStatus.Paused));
         Comment = existingJob?.Comment;
     }
 
@@ -61,7 +62,7 @@ public class AddCommentViewModel: INotifyPropertyChanged
 
         var matchingJobs = await readContext.Jobs
             .Where(i => i.WorkOrderId == WorkOrderId
-                        && (i.Status == JobStatus.Started || i.Status == JobStatus.Paused))
+                        && (i.Status == JobStatus.Active || i.Status == JobStatus.Paused))
             .ToListAsync();
 
         var updatedJobs = new List<ClientJobEntry>();

@@ -5,7 +5,8 @@ using Cyrodor.Client.Data.ApiServices;
 using Cyrodor.Client.Data.Contexts;
 using Cyrodor.Client.Data.Models;
 using Cyrodor.Client.Services;
-using Cyrodor.Client.Services.MyUtility;
+using Cyrodor.Client.Data.Dtos;
+using Cyrodor.Client.Data.Enums;
 using Location = Microsoft.Maui.Devices.Sensors.Location;
 
 namespace Cyrodor.Client.ViewModels;
@@ -95,8 +96,8 @@ public class AddCrewModalViewModel : INotifyPropertyChanged
         await using var readContext = await _readContext.CreateDbContextAsync();
         try
         {
-            // Only crew members whose JobState is Available are offered.
-            CrewMembers = await readContext.CrewMembers.Where(i => i.JobState == JobState.Available)
+            // Only crew members whose JobState is OffJob are offered.
+            CrewMembers = await readContext.CrewMembers.Where(i => i.JobState == EmployeeState.OffJob)
                 .ToListAsync();
         }
         finally
@@ -119,11 +120,11 @@ public class AddCrewModalViewModel : INotifyPropertyChanged
             var loggedInUser =
                 await readContext.CrewMembers.FirstOrDefaultAsync(i => i.IsLoggedIn);
 
-            // FirstAsync throws InvalidOperationException when no job for WorkOrderId is in Room
-            // or OnSite status.
+            // FirstAsync throws InvalidOperationException when no job for WorkOrderId is in Active
+            // or Paused status.
             var workOrder =
                 await readContext.Jobs.FirstAsync(i =>
-                    i.WorkOrderId == WorkOrderId && (i.Status == JobStatus.Room || i.Status == JobStatus.OnSite));
+                    i.WorkOrderId == WorkOrderId && (i.Status == JobStatus.Active || i.Status == JobStatus.Paused));
 
             var jobs = ClientJobEntry.AddCrewMember(
                 workOrder,

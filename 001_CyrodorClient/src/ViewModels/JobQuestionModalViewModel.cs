@@ -7,9 +7,7 @@ using Cyrodor.Client.Data.Enums;
 using Cyrodor.Client.Data.Models;
 using Cyrodor.Domain.Enums;
 using Cyrodor.Domain.Models;
-using CameraModel = Cyrodor.Domain.Enums.CameraModel;
 using JobEntry = Cyrodor.Domain.Models.JobEntry;
-using Location = Cyrodor.Domain.Models.Location;
 
 using Microsoft.EntityFrameworkCore;
 
@@ -56,7 +54,7 @@ public class JobQuestionModalViewModel : INotifyPropertyChanged
         }
     }
 
-    public bool IsStartQuestion => QuestionData?.QuestionType == QuestionType.Start;
+    public bool IsStartQuestion => QuestionData?.QuestionType == QuestionType.JobStart;
 
     /// <summary>
     /// This also re-raises IsPreviousButtonEnabled, which depends only on the index.

@@ -9,11 +9,10 @@ using Cyrodor.Client.Data.Dtos;
 using Cyrodor.Client.Data.Enums;
 using Cyrodor.Client.Data.Models;
 using Cyrodor.Client.Services;
-using Cyrodor.Common;
+using Cyrodor.Client.Data.Extensions;
 using Cyrodor.Domain.Dtos;
 using Cyrodor.Domain.Enums;
 using Cyrodor.Domain.Models;
-using CommunityToolkit.Maui.Core.Extensions;
 
 namespace Cyrodor.Client.ViewModels;
 
@@ -261,10 +260,10 @@ public class JobStartViewModel : INotifyPropertyChanged
         await using var readContext = await _readContext.CreateDbContextAsync();
         Settings = await readContext.UserSettings.FirstOrDefaultAsync();
         // With DisplayAllCrew every crew member is listed, ordered by JobState descending;
-        // otherwise only Available members are listed.
+        // otherwise only OffJob members are listed.
         CrewMembers = Settings?.DisplayAllCrew == true
             ? await readContext.CrewMembers.OrderByDescending(i => i.JobState).ToListAsync()
-            : await readContext.CrewMembers.Where(i => i.JobState == EmployeeState.Available).ToListAsync();
+            : await readContext.CrewMembers.Where(i => i.JobState == EmployeeState.OffJob).ToListAsync();
         // Falls back to an empty employee so LoggedInEmployee.LocationId can be read in the
         // question query below.
         LoggedInEmployee = await readContext.CrewMembers.FirstOrDefaultAsync(i => i.IsLoggedIn) ?? new();
@@ -378,7 +377,7 @@ public class JobStartViewModel : INotifyPropertyChanged
     {
         var location = await Geolocation.Default.GetLastKnownLocationAsync();
         // With no last known location, a default LocationData is returned.
-        if (location is null) return new();
+        if (location is null) return new(null, null);
         // Rounds to 8 decimal places, e.g. 12.3456789012 becomes 12.3456789.
         location.Latitude = Convert.ToDouble(Math.Round(location.Latitude, 8));
         location.Longitude = Convert.ToDouble(Math.Round(location.Longitude, 8));
@@ -390,10 +389,10 @@ public class JobStartViewModel : INotifyPropertyChanged
         using var readContext = _readContext.CreateDbContext();
         using var writeContext = _writeContext.CreateDbContext();
         var crewMemberIds = crew.Select(i => i.Id).ToList();
-        // Rows read through the read context are copied with the crew moved to Selected and
+        // Rows read through the read context are copied with the crew moved to OnJob and
         // unticked. UpdateRange then attaches the copies to the write context as modified.
         var crewMembersToUpdate = readContext.CrewMembers.Where(i => crewMemberIds.Contains(i.Id)).ToList()
-            .Select(i => i with { IsSelected = false, JobState = EmployeeState.Selected }).ToList();
+            .Select(i => i with { IsSelected = false, JobState = EmployeeState.OnJob }).ToList();
 
         writeContext.UpdateRange(crewMembersToUpdate);
         writeContext.SaveChanges();

@@ -3,6 +3,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Maui.Devices.Sensors;
 using Cyrodor.Client.Data.ApiServices;
 using Cyrodor.Client.Data.Contexts;
+using Cyrodor.Client.Data.Enums;
 using Cyrodor.Client.Data.Dtos;
 using Cyrodor.Client.Data.Models;
 using Cyrodor.Domain.Enums;
@@ -410,10 +411,10 @@ public class JobStopViewModel(
             // Only crew members still in the Active job state are updated. Duplicate ids in
             // employeeIds are harmless here.
             var employees = await readContext.CrewMembers
-                .Where(i => employeeIds.Any(id => id == i.Id) && i.JobState == JobState.Active)
+                .Where(i => employeeIds.Any(id => id == i.Id) && i.JobState == EmployeeState.OnJob)
                 .ToListAsync();
 
-            // Heat stress removals or Unsent updates are only tracked here. They reach the
+            // Heat stress removals or Unsubmitted updates are only tracked here. They reach the
             // database only through the save in the success branch.
             await SubmitHeatStressEntries(readContext, writeContext, employees);
 
@@ -499,7 +500,7 @@ public class JobStopViewModel(
 
     /// <summary>
     /// Sends every stored acknowledgement for these employees. On success the local rows are
-    /// removed; on failure they are marked Unsent. Nothing is done when none exist. Changes are
+    /// removed; on failure they are marked Unsubmitted. Nothing is done when none exist. Changes are
     /// only tracked, not saved.
     /// </summary>
     private async Task SubmitHeatStressEntries(
@@ -538,7 +539,7 @@ public class JobStopViewModel(
                 // Mark them as unsent so we can try again later if unsuccessful 
                 existingAcknowledgements.ForEach(ack =>
                 {
-                    ack = ack with { Status = HeatStressStatus.Unsent };
+                    ack = ack with { Status = HeatStressStatus.Unsubmitted };
 
                     writeContext.Update(ack);
                 });
@@ -578,8 +579,8 @@ public class JobStopViewModel(
         var materialEntries = await readContext.Materials
             .AnyAsync(i => i.JobId.Equals(Entry.UniqueId));
 
-        // Only JobType.Job entries with no material rows keyed to their UniqueId need material.
-        EntryNeedsMaterial = Entry.Type == JobType.Job && !materialEntries;
+        // An entry that should have material and has no material rows keyed to its UniqueId needs material.
+        EntryNeedsMaterial = !materialEntries;
     }
 
     public async Task<List<QueuedWorkOrder>> GetQueuedWorkOrders()

@@ -29,8 +29,8 @@ namespace Cyrodor.Client.ViewModels
         private readonly ApiWeatherService _apiWeatherService;
         private readonly ApiJobEntryService _apiJobEntryService;
         private readonly ITelemetryData _telemetryData;
-        private readonly IDbContextFactory<MtaReadContext> _readContext;
-        private readonly IDbContextFactory<MtaWriteContext> _writeContext;
+        private readonly IDbContextFactory<CyrodorReadContext> _readContext;
+        private readonly IDbContextFactory<CyrodorWriteContext> _writeContext;
         
         private readonly IForegroundServiceHandler _foregroundServiceHandler;
         
@@ -42,7 +42,7 @@ namespace Cyrodor.Client.ViewModels
         private bool hasEnabledLocationServices;
         private bool isInitialized;
         private string phoneNumber;
-        private MtaGeneralConfiguration generalConfig;
+        private CyrodorGeneralConfiguration generalConfig;
         private Microsoft.Maui.Devices.Sensors.Location location;
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -56,8 +56,8 @@ namespace Cyrodor.Client.ViewModels
             ApiWeatherService apiWeatherService, 
             ApiJobEntryService apiJobEntryService,
             ITelemetryData telemetryData,
-            IDbContextFactory<MtaReadContext> readContext,
-            IDbContextFactory<MtaWriteContext> writeContext,
+            IDbContextFactory<CyrodorReadContext> readContext,
+            IDbContextFactory<CyrodorWriteContext> writeContext,
             IForegroundServiceHandler foregroundServiceHandler)
         {
             _apiJobTypeService = apiJobTypeService;
@@ -183,7 +183,7 @@ namespace Cyrodor.Client.ViewModels
         /// <summary>
         /// General system configuration
         /// </summary>
-        public MtaGeneralConfiguration GeneralConfig
+        public CyrodorGeneralConfiguration GeneralConfig
         {
             get => generalConfig;
             set
@@ -325,7 +325,7 @@ namespace Cyrodor.Client.ViewModels
             _telemetryData.PhoneNumber = !string.IsNullOrEmpty(phoneNumber) ? phoneNumber : "Unknown";
         }
 
-        private async Task HandleSecurityLocations(ClientEmployee employee, MtaReadContext readContext, MtaWriteContext writeContext)
+        private async Task HandleSecurityLocations(ClientEmployee employee, CyrodorReadContext readContext, CyrodorWriteContext writeContext)
         {
             BusyMessage = "Handling Location Access Data...";
 
@@ -344,7 +344,7 @@ namespace Cyrodor.Client.ViewModels
             }
         }
 
-        private async Task HandleLocationTrackConfigs(MtaReadContext readContext, MtaWriteContext writeContext)
+        private async Task HandleLocationTrackConfigs(CyrodorReadContext readContext, CyrodorWriteContext writeContext)
         {
             try
             {
@@ -378,7 +378,7 @@ namespace Cyrodor.Client.ViewModels
             }
         }
         
-        private async Task HandleLocationGeneralConfigs(int locationId, MtaReadContext readContext, MtaWriteContext writeContext)
+        private async Task HandleLocationGeneralConfigs(int locationId, CyrodorReadContext readContext, CyrodorWriteContext writeContext)
         {
             try
             {
@@ -414,12 +414,12 @@ namespace Cyrodor.Client.ViewModels
             HasEnabledLocationServices = Location is not null;
         }
         
-        private async Task HandleMtaJobQuestions(int locationId, MtaReadContext readContext, MtaWriteContext writeContext)
+        private async Task HandleMtaJobQuestions(int locationId, CyrodorReadContext readContext, CyrodorWriteContext writeContext)
         {
             try
             {
                 var existingQuestions =
-                    await readContext.MtaJobQuestions.Where(i => i.LocationId == locationId).ToListAsync();
+                    await readContext.CyrodorJobQuestions.Where(i => i.LocationId == locationId).ToListAsync();
 
                 var questions = await _apiLocationBasedConfigService.GetMtaJobQuestionsByLocation(locationId);
 
@@ -442,7 +442,7 @@ namespace Cyrodor.Client.ViewModels
             }
         }
         
-        private async Task HandleJobTypes(ClientEmployee employee, MtaReadContext readContext, MtaWriteContext writeContext)
+        private async Task HandleJobTypes(ClientEmployee employee, CyrodorReadContext readContext, CyrodorWriteContext writeContext)
         {
             try
             {
@@ -485,7 +485,7 @@ namespace Cyrodor.Client.ViewModels
             }
         }
         
-        private async Task HandleUserSettings(int employeeId, MtaReadContext readContext, MtaWriteContext writeContext)
+        private async Task HandleUserSettings(int employeeId, CyrodorReadContext readContext, CyrodorWriteContext writeContext)
         {
             try
             {
@@ -535,7 +535,7 @@ namespace Cyrodor.Client.ViewModels
             }
         }
         
-        private async Task HandlePushNotifications(int locationId, MtaReadContext readContext, MtaWriteContext writeContext)
+        private async Task HandlePushNotifications(int locationId, CyrodorReadContext readContext, CyrodorWriteContext writeContext)
         {
             try
             {
@@ -646,7 +646,7 @@ namespace Cyrodor.Client.ViewModels
         /// <param name="locationId"></param>
         /// <param name="readContext"></param>
         /// <param name="writeContext"></param>
-        private async Task HandleDispatchData(int locationId, MtaReadContext readContext, MtaWriteContext writeContext)
+        private async Task HandleDispatchData(int locationId, CyrodorReadContext readContext, CyrodorWriteContext writeContext)
         {
             try
             {
@@ -691,7 +691,7 @@ namespace Cyrodor.Client.ViewModels
             }
         }
 
-        private async Task HandleCrewDownload(int employeeId, MtaReadContext readContext, MtaWriteContext writeContext)
+        private async Task HandleCrewDownload(int employeeId, CyrodorReadContext readContext, CyrodorWriteContext writeContext)
         {
             try
             {
@@ -806,7 +806,7 @@ namespace Cyrodor.Client.ViewModels
         /// </summary>
         /// <param name="question"></param>
         /// <returns></returns>
-        internal static MtaJobQuestion ParseQuestion(MtaJobQuestion question)
+        internal static CyrodorJobQuestion ParseQuestion(CyrodorJobQuestion question)
         {
             // `with` makes a shallow copy, so the followup list is rebuilt below instead of being
             // shared with the downloaded question. Id 0 lets the store assign a new key, and the

@@ -4,7 +4,7 @@ using Microsoft.Maui.ApplicationModel;
 using Cyrodor.Client.Data.ApiServices;
 using Cyrodor.Client.Data.Contexts;
 using Cyrodor.Client.Data.Models;
-using Cyrodor.Domain.Definitions;
+using Cyrodor.Client.Data.Enums;
 using Plugin.LocalNotification;
 
 namespace Cyrodor.Client.ViewModels;
@@ -118,7 +118,7 @@ public class MainPageViewModel : INotifyPropertyChanged
         LoggedInEmployee = employee;
     }
     /// <summary>
-    /// One id per work order, comma-joined; e.g. three ACTIVE or PAUSED entries on orders 12, 12
+    /// One id per work order, comma-joined; e.g. three Active or Paused entries on orders 12, 12
     /// and 15 give "12, 15". An empty result gives an empty string. A work order with entries in
     /// both groups appears in both lists.
     /// </summary>
@@ -126,10 +126,10 @@ public class MainPageViewModel : INotifyPropertyChanged
     {
         await using CyrodorReadContext jobEntryReadContext = await _readContext.CreateDbContextAsync();
 
-        var jobEntries = await jobEntryReadContext.Jobs.Where(i => i.Status == EnumClientTimeTrackerStatus.ACTIVE || i.Status == EnumClientTimeTrackerStatus.PAUSED).GroupBy(i => i.WorkOrderId).Select(group => group.First().WorkOrderId).ToListAsync();
+        var jobEntries = await jobEntryReadContext.Jobs.Where(i => i.Status == JobStatus.Active || i.Status == JobStatus.Paused).GroupBy(i => i.WorkOrderId).Select(group => group.First().WorkOrderId).ToListAsync();
         ActiveJobIds = string.Join(", ", jobEntries.Select(i => i.ToString()));
-        // Pending means COMPLETED or FailedToSubmit, whatever the status.
-        var pausedJobEntries = await jobEntryReadContext.Jobs.Where(i => i.Status == EnumClientTimeTrackerStatus.COMPLETED || i.FailedToSubmit).GroupBy(i => i.WorkOrderId).Select(group => group.First().WorkOrderId).ToListAsync();
+        // Pending means Stopped or FailedToSubmit, whatever the status.
+        var pausedJobEntries = await jobEntryReadContext.Jobs.Where(i => i.Status == JobStatus.Stopped || i.FailedToSubmit).GroupBy(i => i.WorkOrderId).Select(group => group.First().WorkOrderId).ToListAsync();
         PendingJobIds = string.Join(", ", pausedJobEntries.Select(i => i.ToString()));
     }
 

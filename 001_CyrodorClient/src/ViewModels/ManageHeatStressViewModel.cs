@@ -165,7 +165,7 @@ public class ManageHeatStressViewModel : INotifyPropertyChanged
 
             // If nothing is stored for that employee and day, nothing is sent and no telemetry is
             // recorded.
-            var entry = await readContext.HeatStressAcknowledgements.FirstOrDefaultAsync(i => i.EmployeeId == model.EmployeeId && i.AcknowledgementDateTime.Date == model.Date?.Date);
+            var entry = await readContext.HeatStressAcknowledgements.FirstOrDefaultAsync(i => i.EmployeeId == model.EmployeeId && i.AcknowledgementDateTime.Date == model.Date.GetValueOrDefault().Date);
 
             if (entry is not null)
             {

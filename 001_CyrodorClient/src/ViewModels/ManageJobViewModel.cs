@@ -3,6 +3,7 @@ using System.ComponentModel;
 using Microsoft.EntityFrameworkCore;
 using Cyrodor.Client.Data.ApiServices;
 using Cyrodor.Client.Data.Contexts;
+using Cyrodor.Client.Data.Enums;
 using Cyrodor.Client.Data.Models;
 using Cyrodor.Domain.Dtos;
 
@@ -74,8 +75,8 @@ public class ManageJobViewModel : INotifyPropertyChanged
 
         var jobs = await readContext
             .Jobs.Where(i =>
-                i.Status == ClientJobEntryStatus.Pending
-                || i.Status == ClientJobEntryStatus.Scheduled
+                i.Status == JobStatus.Active
+                || i.Status == JobStatus.Paused
             )
             .ToListAsync();
 
@@ -112,7 +113,7 @@ public class ManageJobViewModel : INotifyPropertyChanged
         var jobs = await readContext
             .Jobs.Where(i =>
                 i.WorkOrderId == workOrderId
-                && (i.Status == ClientJobEntryStatus.Pending || i.Status == ClientJobEntryStatus.Scheduled)
+                && (i.Status == JobStatus.Active || i.Status == JobStatus.Paused)
             )
             .ToListAsync();
 
@@ -122,7 +123,7 @@ public class ManageJobViewModel : INotifyPropertyChanged
 
         var crewMembers = await readContext
             .CrewMembers.Where(i =>
-                crewIds.Any(id => id == i.Id) && i.JobState == ClientJobState.Ready
+                crewIds.Any(id => id == i.Id) && i.JobState == EmployeeState.OnJob
             )
             .ToListAsync();
 
@@ -137,8 +138,8 @@ public class ManageJobViewModel : INotifyPropertyChanged
         ActiveJobs.Clear();
         (await readContext
                 .Jobs.Where(i =>
-                    i.Status == ClientJobEntryStatus.Pending
-                    || i.Status == ClientJobEntryStatus.Scheduled
+                    i.Status == JobStatus.Active
+                    || i.Status == JobStatus.Paused
                 )
                 .ToListAsync())
             .GroupBy(i => i.WorkOrderId)

@@ -1,8 +1,8 @@
 using Microsoft.EntityFrameworkCore;
 using Cyrodor.Client.Data.ApiServices;
 using Cyrodor.Client.Data.Contexts;
+using Cyrodor.Client.Data.Enums;
 using Cyrodor.Client.Data.Models;
-using Cyrodor.Client.Data.Repositories;
 using Cyrodor.Domain.Enums;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -88,7 +88,7 @@ public class MaterialViewModel : INotifyPropertyChanged
         await using var readContext = await _readContext.CreateDbContextAsync();
         // Throws unless the work order has a job with Status 1, so WorkOrderId must be set before
         // this runs.
-        JobEntry = await readContext.Jobs.FirstAsync(i => i.WorkOrderId == WorkOrderId && i.Status == 1);
+        JobEntry = await readContext.Jobs.FirstAsync(i => i.WorkOrderId == WorkOrderId && i.Status == JobStatus.Active);
         // Must follow the job lookup, since the unit is derived from JobEntry's type.
         Uom = GetUom();
         MaterialEntry = await readContext.Materials.FirstOrDefaultAsync(i => i.JobId.Equals(JobEntry!.UniqueId));
@@ -115,7 +115,7 @@ public class MaterialViewModel : INotifyPropertyChanged
             Domain.Enums.JobType.Hang => UnitOfMeasure.FeetOverPole,
             Domain.Enums.JobType.Transfer => UnitOfMeasure.Length,
             Domain.Enums.JobType.Other => UnitOfMeasure.Friction,
-            Domain.Enums.JobType.Travel => UnitOfMeasure.Friction,
+            Domain.Enums.JobType.Traveling => UnitOfMeasure.Friction,
             Domain.Enums.JobType.ReRun => UnitOfMeasure.Friction,
             _ => UnitOfMeasure.Friction,
         };

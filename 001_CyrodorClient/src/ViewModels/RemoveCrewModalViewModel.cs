@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using Microsoft.EntityFrameworkCore;
 using Cyrodor.Client.Data.ApiServices;
 using Cyrodor.Client.Data.Contexts;
+using Cyrodor.Client.Data.Enums;
 using Cyrodor.Client.Data.Dtos;
 using Cyrodor.Client.Data.Models;
 
@@ -65,14 +66,14 @@ public class RemoveCrewModalViewModel(ApiJobSubmissionService apiJobSubmissionSe
     {
         await using var readContext = await _readContext.CreateDbContextAsync();
 
-        // A job counts as active only while it is in progress or on break. Crew are listed only if
-        // their job state is also Working.
-        var jobList = await readContext.Jobs.Where(i => i.WorkOrderId == workOrderId && (i.Status == JobStatus.InProgress || i.Status == JobStatus.OnBreak)).ToListAsync();
+        // A job counts as active only while it is active or paused. Crew are listed only if
+        // their job state is also OnJob.
+        var jobList = await readContext.Jobs.Where(i => i.WorkOrderId == workOrderId && (i.Status == JobStatus.Active || i.Status == JobStatus.Paused)).ToListAsync();
 
         var crewIds = jobList.Select(i => i.EmployeeId).ToList();
 
         var crew = await readContext.CrewMembers
-            .Where(i => crewIds.Any(id => id == i.Id) && i.JobState == JobState.Working)
+            .Where(i => crewIds.Any(id => id == i.Id) && i.JobState == EmployeeState.OnJob)
             .ToListAsync();
 
         CrewMembers = crew;
@@ -91,7 +92,7 @@ public class RemoveCrewModalViewModel(ApiJobSubmissionService apiJobSubmissionSe
             var (latitude, longitude) = await GetLocationData();
 
             var jobsToRemove = await readContext.Jobs.Where(i =>
-                selectedCrewIds.Any(id => id == i.EmployeeId) && (i.Status == JobStatus.InProgress || i.Status == JobStatus.OnBreak)).ToListAsync();
+                selectedCrewIds.Any(id => id == i.EmployeeId) && (i.Status == JobStatus.Active || i.Status == JobStatus.Paused)).ToListAsync();
 
             var stoppedJobs = new List<ClientJobEntry>();
             var employeesToUpdate = new List<ClientEmployee>();

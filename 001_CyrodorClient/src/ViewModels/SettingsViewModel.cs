@@ -84,7 +84,7 @@ namespace Cyrodor.Client.ViewModels
             // along with completed, paused and failed ones.
             var jobsToSubmit = await readContext.Jobs
                 .Where(i =>
-                    i.Status == JobStatus.Completed ||
+                    i.Status == JobStatus.Stopped ||
                     i.Status == JobStatus.Submitted ||
                     i.Status == JobStatus.Paused ||
                     i.FailedToSubmit

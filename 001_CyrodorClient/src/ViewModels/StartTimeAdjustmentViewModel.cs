@@ -1,5 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using Cyrodor.Client.Data.Contexts;
+using Cyrodor.Client.Data.Enums;
 using Cyrodor.Client.Data.Models;
 using Cyrodor.Domain.Models;
 using System.ComponentModel;
@@ -124,7 +125,7 @@ public class StartTimeAdjustmentViewModel : INotifyPropertyChanged
         await using var readContext = await _readContext.CreateDbContextAsync();
 
         // Only entries that are in progress and belong to WorkOrderId are loaded.
-        Jobs = await readContext.Jobs.Where(i => i.Status == JobEntryStatus.InProgress).Where(i => i.WorkOrderId == WorkOrderId).ToListAsync();
+        Jobs = await readContext.Jobs.Where(i => i.Status == JobStatus.Active).Where(i => i.WorkOrderId == WorkOrderId).ToListAsync();
 
         // Distinct keeps each employee id once in the Contains list for the crew member query.
         var employeeIds = Jobs.Select(i => i.EmployeeId).Distinct().ToList();

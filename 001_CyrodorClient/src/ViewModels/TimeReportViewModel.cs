@@ -1,5 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using Cyrodor.Client.Data.Contexts;
+using Cyrodor.Client.Data.Enums;
 using Cyrodor.Client.Data.Models;
 using Cyrodor.Domain.Interfaces;
 using Cyrodor.Domain.Models;
@@ -63,7 +64,7 @@ public class TimeReportViewModel : INotifyPropertyChanged
 
         // Entries with Unknown status are left out. No upper bound is set, so later start times
         // are kept too.
-        var jobEntries = await readContext.Jobs.Where(i => i.Status != JobEntryStatus.Unknown).OrderByDescending(i => i.StartTime).Where(i => i.StartTime >= weekAgo).ToListAsync();
+        var jobEntries = await readContext.Jobs.Where(i => i.Status != JobStatus.Unknown).OrderByDescending(i => i.StartTime).Where(i => i.StartTime >= weekAgo).ToListAsync();
         Jobs = jobEntries;
     }
 

@@ -1,6 +1,5 @@
 using Cyrodor.Client.Factories.ViewModelFactories;
 using Cyrodor.Client.ViewModels;
-using Cyrodor.Domain.Dispatching;
 
 namespace Cyrodor.Client.Views;
 

@@ -4,7 +4,6 @@ using Cyrodor.Client.Data.Dtos;
 using Cyrodor.Client.Factories.PageFactories;
 using Cyrodor.Client.Factories.ViewModelFactories;
 using Cyrodor.Client.Services;
-using Cyrodor.Client.Views.Layout;
 using Cyrodor.Client.Views.Modals;
 using Cyrodor.Domain.Enums;
 using Cyrodor.Domain.Models;

@@ -4,7 +4,6 @@ using Cyrodor.Client.ViewModels;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Cyrodor.Client.Factories.ViewModelFactories;
-using Cyrodor.Client.ViewModels.BaseViewModels;
 using Cyrodor.Client.Data.Dtos;
 using Cyrodor.Domain.Models;
 

@@ -3,8 +3,6 @@ using Cyrodor.Client.Data.Dtos;
 using Cyrodor.Client.Factories.PageFactories;
 using Cyrodor.Client.Data.Models;
 using Cyrodor.Client.Factories.ViewModelFactories;
-using Cyrodor.Client.Views.Base;
-using Cyrodor.Client.Enums;
 
 namespace Cyrodor.Client.Views.Modals
 {

@@ -13,7 +13,7 @@ namespace Cyrodor.Client.Platforms.Android.Services;
 [Service(ForegroundServiceType = ForegroundService.TypeSpecialUse)]
 public class AutomaticLogoutService : global::Android.App.Service
 {
-    public static readonly Intent Intent = new(Application.Context, typeof(AutomaticLogoutService));
+    public static readonly Intent Intent = new(global::Android.App.Application.Context, typeof(AutomaticLogoutService));
     
     private static readonly TimeSpan LogoutThreshold = TimeSpan.FromHours(6);
     
@@ -70,7 +70,7 @@ public class AutomaticLogoutService : global::Android.App.Service
             .FirstOrDefaultAsync();
         if (employee is
             {
-                JobState: EmployeeState.Working,
+                JobState: EmployeeState.OffJob,
             })
         {
             // Get last working time from settings

@@ -5,6 +5,7 @@ using Android.OS;
 using Microsoft.EntityFrameworkCore;
 using Cyrodor.Client.Data.ApiServices;
 using Cyrodor.Client.Data.Contexts;
+using Cyrodor.Client.Data.Enums;
 using Cyrodor.Client.Data.Models;
 
 namespace Cyrodor.Client.Platforms.Android.Services;
@@ -12,7 +13,7 @@ namespace Cyrodor.Client.Platforms.Android.Services;
 [Service(ForegroundServiceType = ForegroundService.TypeSpecialUse)]
 public class CyrodorJobSubmissionService : Service
 {
-    public static readonly Intent Intent = new(Application.Context, typeof(CyrodorJobSubmissionService));
+    public static readonly Intent Intent = new(global::Android.App.Application.Context, typeof(CyrodorJobSubmissionService));
 
     public override IBinder? OnBind(Intent? intent)
     {
@@ -75,9 +76,9 @@ public class CyrodorJobSubmissionService : Service
         try
         {
             var jobs = await readContext.Jobs
-                .Where(i => i.Status == JobStatus.Running ||
-                            i.Status == JobStatus.UploadingMaterials ||
-                            i.Status == JobStatus.UploadingTransferPhotos || i.FailedToSubmit == true).ToListAsync();
+                .Where(i => i.Status == JobStatus.Active ||
+                            i.Status == JobStatus.Stopped ||
+                            i.Status == JobStatus.Stopped || i.FailedToSubmit == true).ToListAsync();
 
             var materials = await readContext.Materials.ToListAsync();
 

@@ -5,12 +5,10 @@ using Android.Locations;
 using Android.OS;
 using Cyrodor.Client.Data.ApiServices;
 using Cyrodor.Client.Data.Contexts;
-using Cyrodor.Domain.Enumerations;
 using Microsoft.EntityFrameworkCore;
 using Cyrodor.Client.Data.Models;
 using System.Text.Json;
 using Context = Android.Content.Context;
-using Cyrodor.Common.Services;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Cyrodor.Client.Platforms.Android.Services;
@@ -73,7 +71,7 @@ public class CyrodorLocationSubmissionService : global::Android.App.Service
 
         try
         {
-            locationData = await context!.LocationTracking!
+            locationData = await context!.LocationTrackingData!
                 .Where(i => i.IsSubmittedToServer == false && i.SubmissionFailCount < 5).ToListAsync();
         }
         catch (Exception e)
@@ -103,12 +101,12 @@ public class CyrodorLocationSubmissionService : global::Android.App.Service
                     {
                         foreach (var cacheItem in batch)
                         {
-                            var item = await updateContext.LocationTracking!.FirstOrDefaultAsync(i =>
+                            var item = await updateContext.LocationTrackingData!.FirstOrDefaultAsync(i =>
                                 i.Id == cacheItem.Id);
                             if (item != null)
                             {
                                 item.IsSubmittedToServer = true;
-                                updateContext.LocationTracking!.Update(item);
+                                updateContext.LocationTrackingData!.Update(item);
                             }
                         }
 
@@ -146,10 +144,10 @@ public class CyrodorLocationSubmissionService : global::Android.App.Service
                                 var updateContext = await writeContextFactory.CreateDbContextAsync();
                                 try
                                 {
-                                    var failedItem = updateContext.LocationTracking!.FirstOrDefault(i => i.Id == item.Id);
+                                    var failedItem = updateContext.LocationTrackingData!.FirstOrDefault(i => i.Id == item.Id);
                                     if (failedItem != null)
                                     {
-                                        updateContext.LocationTracking!.Remove(failedItem);
+                                        updateContext.LocationTrackingData!.Remove(failedItem);
                                         await updateContext.SaveChangesAsync();
                                     }
                                 }

@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Content;
 using Android.Locations;
-using Android.Media;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
@@ -12,8 +11,8 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Hosting;
-using Cyrodor.Shared;
 using Cyrodor.Client.Data.Contexts;
+using Cyrodor.Client.Data.Enums;
 using Cyrodor.Client.Data.Models;
 using Cyrodor.Domain.Enums;
 using Microsoft.Extensions.Logging;
@@ -118,7 +117,7 @@ public class CyrodorLocationTrackingService : Service, ILocationListener
 
         if (loggedInUser != null) 
         {
-            var jobDetails = await contextRead.Jobs.FirstOrDefaultAsync(i => i.EmployeeId == loggedInUser.Id && ((int)i.Status == (int)JobEntryStatuses.Pending || (int)i.Status == (int)JobEntryStatuses.Active));
+            var jobDetails = await contextRead.Jobs.FirstOrDefaultAsync(i => i.EmployeeId == loggedInUser.Id && ((int)i.Status == (int)JobStatus.Paused || (int)i.Status == (int)JobStatus.Active));
 
             var locationTracking = new ClientLocationTracking()
             {

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using AndroidX.Core.Content;
-using CommunityToolkit.Maui.ApplicationModel;
 using CommunityToolkit.Maui.Views;
 using Cyrodor.Client.Platforms.Android.Services.Interfaces;
 using CommunityToolkit.Maui.Core;
