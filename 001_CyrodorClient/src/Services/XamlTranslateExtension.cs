@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Converters;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using System.Resources;
@@ -7,6 +6,7 @@ using System;
 namespace Cyrodor.Client.Services;
 
 [ContentProperty(nameof(Name))]
+[AcceptEmptyServiceProvider]
 public class XamlTranslateExtension : IMarkupExtension<BindingBase>
 {
     public string Name { get; set; }
