@@ -59,7 +59,7 @@ namespace Cyrodor.Client.Views
 			{
 				ItemsLayout = new GridItemsLayout(1, ItemsLayoutOrientation.Vertical),
 				Margin = new Thickness(10d, 0d, 10d, 0d),
-				ItemTemplate = new DataTemplate(LoadDataTemplate),
+				ItemTemplate = CreateSecurityLocationTemplate(),
 			};
 			Grid.SetRow(locationsView, 3);
 			locationsView.SetBinding(ItemsView.ItemsSourceProperty, new Binding("SecurityLocations", BindingMode.TwoWay));

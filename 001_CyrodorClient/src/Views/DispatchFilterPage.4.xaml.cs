@@ -2,18 +2,11 @@ using CommunityToolkit.Maui.Alerts;
 using Cyrodor.Client.Services;
 using Cyrodor.Client.ViewModels;
 using Cyrodor.Domain.Dtos;
-using Telerik.Maui.Controls.Compatibility;
 
 namespace Cyrodor.Client.Views;
 
 public partial class DispatchFilterPage : ContentPage
 {
-
-    public DispatchFilterPage()
-    {
-        InitializeComponent();
-    }
-
     private static DataTemplate CreateSecurityLocationTemplate()
     {
         // The factory runs once per item, so each row gets its own views, and these bindings

@@ -13,17 +13,6 @@ namespace Cyrodor.Client.Views
 	{
 		private RadTabView tabView;
 
-		public JobStartTabPage(JobStartViewModel jobStartViewModel)
-		{
-			InitializeComponent();
-
-			BindingContext = jobStartViewModel;
-			tabView.SelectedIndexChanged += TabView_SelectedIndexChanged;
-		}
-		private void TabView_SelectedIndexChanged(object sender, Telerik.Maui.Controls.TabViewSelectedEventArgs e)
-		{
-		}
-
 		private static BindingBase Translate(string name)
 		{
 			IMarkupExtension<BindingBase> extension = new XamlTranslateExtension { Name = name };
@@ -107,7 +96,7 @@ namespace Cyrodor.Client.Views
 			{
 				ItemsLayout = new GridItemsLayout(1, ItemsLayoutOrientation.Vertical),
 				EmptyView = "No items to display",
-				ItemTemplate = new DataTemplate(LoadCrewMemberTemplate)
+				ItemTemplate = CreateEmployeeTemplate()
 			};
 			crewMembersView.SetBinding(ItemsView.ItemsSourceProperty, new Binding("CrewMembers", BindingMode.TwoWay));
 			Grid.SetRow(crewMembersView, 3);

@@ -9,19 +9,6 @@ namespace Cyrodor.Client.Views;
 
 public partial class JobStartTabPage : ContentPage
 {
-    JobStartViewModel _viewModel;
-    JobService _jobService;
-    TimeTrackingService _timeTrackingService;
-    Job _job;
-	private Button recordButton;
-	private bool isRecording = true;
-    string path;
-    public JobStartTabPage(string _path)
-	{
-        path = _path;
-        InitializeComponent();
-	}
-
     /// <summary>
     /// Builds one employee row: two checkboxes sharing IsSelected, the name, then a one-unit grey
     /// divider. The factory runs once per item, so each row gets its own controls.

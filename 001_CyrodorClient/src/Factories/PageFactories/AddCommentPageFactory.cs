@@ -20,7 +20,7 @@ namespace Cyrodor.Client.Factories.PageFactories
 
         public AddCommentPage GetPage()
         {
-            return new AddCommentPage(_viewModelFactory, new AddCommentPageOptions());
+            return new AddCommentPage(_viewModelFactory, new AddCommentPageOptions(0));
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Cyrodor.Client.Factories.PageFactories
 
         public AddCrewModal GetPage()
         {
-            return new AddCrewModal(_viewModelFactory, _pageFactory, new AddCrewModalOptions());
+            return new AddCrewModal(_viewModelFactory, _pageFactory, new AddCrewModalOptions(0));
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Cyrodor.Client.Factories.PageFactories
 
         public JobStopPage GetPage()
         {
-            return new JobStopPage(_pageFactory, _viewModelFactory, new JobStopPageOptions());
+            return new JobStopPage(_pageFactory, _viewModelFactory, new JobStopPageOptions(0));
         }
     }
 }

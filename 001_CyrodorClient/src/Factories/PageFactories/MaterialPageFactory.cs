@@ -15,7 +15,7 @@ namespace Cyrodor.Client.Factories.PageFactories
 
         public MaterialPage GetPage()
         {
-            return new MaterialPage(_viewModelFactory, new MaterialPageOptions());
+            return new MaterialPage(_viewModelFactory, new MaterialPageOptions(0));
         }
 
         public MaterialPage GetPage(MaterialPageOptions options)

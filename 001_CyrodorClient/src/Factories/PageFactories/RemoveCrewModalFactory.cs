@@ -20,7 +20,7 @@ namespace Cyrodor.Client.Factories.PageFactories
 
         public RemoveCrewModal GetPage()
         {
-            return new RemoveCrewModal(_viewModelFactory, new RemoveCrewModalOptions());
+            return new RemoveCrewModal(_viewModelFactory, new RemoveCrewModalOptions(0));
         }
     }
 }

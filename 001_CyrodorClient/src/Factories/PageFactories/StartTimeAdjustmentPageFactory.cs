@@ -20,7 +20,7 @@ namespace Cyrodor.Client.Factories.PageFactories
 
         public StartTimeAdjustmentModal GetPage()
         {
-            return new StartTimeAdjustmentModal(_viewModelFactory, new StartTimeAdjustmentPageOptions());
+            return new StartTimeAdjustmentModal(_viewModelFactory, new StartTimeAdjustmentPageOptions(0));
         }
     }
 }

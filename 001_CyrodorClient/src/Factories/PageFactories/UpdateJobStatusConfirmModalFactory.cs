@@ -22,7 +22,7 @@ namespace Cyrodor.Client.Factories.PageFactories
 
         public UpdateJobStatusConfirmModal GetPage()
         {
-            return new UpdateJobStatusConfirmModal(_viewModelFactory, new UpdateJobStatusConfirmModalOptions(), _pageFactory);
+            return new UpdateJobStatusConfirmModal(_viewModelFactory, new UpdateJobStatusConfirmModalOptions(0, default), _pageFactory);
         }
     }
 }
