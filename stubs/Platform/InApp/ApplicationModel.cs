@@ -2,6 +2,7 @@
 // on net10.0 these exist but are empty or throw, so this file is compiled into the app's own assembly
 // (Cyrodor.Client.csproj), where its types win over the imported ones. A permission's status comes from
 // the Android stand-in (the device's granted permissions).
+#pragma warning disable CS0436 // this file stands in for the imported types of the same names
 using Android;
 using Android.App;
 using Android.Content;
