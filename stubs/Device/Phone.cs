@@ -11,7 +11,7 @@ using Microsoft.Maui.Controls.Internals;
 
 namespace Cyrodor.Stubs;
 
-sealed class Phone(UiThread ui)
+sealed class Phone
 {
     const string Help = """
         tap <text or name>            tap a button, image button (by its image), tapped text, table cell, tab
@@ -32,10 +32,17 @@ sealed class Phone(UiThread ui)
         screen, help, quit
         """;
 
+    readonly UiThread ui;
     readonly List<(AlertArguments Args, TaskCompletionSource<bool> Answer)> alerts = new();
     readonly ConditionalWeakTable<Element, ConditionalWeakTable<object, View>> itemViews = new();
     List<Shown> screen = new();
     bool quit;
+
+    public Phone(UiThread ui)
+    {
+        this.ui = ui;
+        DeviceHost.Shown += (kind, text) => Console.WriteLine($"[{kind}] {text}");
+    }
 
     // What the screen shows: one line each, and what tapping it does.
     sealed record Shown(Element View, string Kind, string Name, string Text, int Depth, Action Tap, Shown Item);
@@ -71,7 +78,6 @@ sealed class Phone(UiThread ui)
             }
             while (line != null);
         }) { IsBackground = true }.Start();
-        DeviceHost.Shown += (kind, text) => Console.WriteLine($"[{kind}] {text}");
 
         ui.Settle(() => alerts.Count > 0);
         Print();
@@ -401,7 +407,7 @@ sealed class Phone(UiThread ui)
         CheckBox checkBox => () => checkBox.IsChecked = !checkBox.IsChecked,
         RadioButton radio => () => radio.IsChecked = true,
         Cell cell => () => typeof(Cell).GetMethod("OnTapped", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cell, null),
-        View { GestureRecognizers.Count: > 0 } tapped when tapped.GestureRecognizers.OfType<TapGestureRecognizer>().Any() => () =>
+        View tapped when tapped.GestureRecognizers.OfType<TapGestureRecognizer>().Any() => () =>
         {
             foreach (var gesture in tapped.GestureRecognizers.OfType<TapGestureRecognizer>())
             {

@@ -14,14 +14,16 @@ var phone = new Phone(ui);
 Launch(phone);
 phone.Run(Console.In);
 
-// LAUNCH, as Android starts the app (to fill in once the client builds):
-// 1. create MainApplication and call its OnCreate(): the MauiApplication stand-in builds the app
-//    through CreateMauiApp() (MauiProgram.CreateMauiApp());
-// 2. create MainActivity and call OnCreate(null): its MauiAppCompatActivity stand-in has the App create
-//    its window (IApplication.CreateWindow); the stand-ins answer its permission requests from
-//    DeviceHost.Facts.GrantedPermissions and run the services it starts;
-// 3. show the window: PlatformLayer.Show(Application.Current.Windows[0], the app's services,
-//    phone.Alert, phone.Quit).
+// LAUNCH, as Android starts the app. To fill in once the client builds (this project then references
+// 001_CyrodorClient):
+// 1. create MainApplication and call its OnCreate(): the MauiApplication stand-in builds the app through
+//    CreateMauiApp() (MauiProgram.CreateMauiApp()), which makes the App and IPlatformApplication.Current;
+// 2. create MainActivity and call its protected OnCreate(null) as Android's activity thread does: its
+//    MauiAppCompatActivity stand-in has the App create its window (IApplication.CreateWindow); the Android
+//    stand-ins answer its permission requests from DeviceHost.Facts.GrantedPermissions and create and run
+//    the services it starts, on this thread;
+// 3. show the window: PlatformLayer.Show(Application.Current.Windows[0],
+//    IPlatformApplication.Current.Services, phone.Alert, phone.Quit).
 static void Launch(Phone phone)
 {
     Console.WriteLine("(the app is not installed on this phone yet)");
