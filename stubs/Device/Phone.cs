@@ -505,7 +505,7 @@ sealed class Phone
     // HOOK (sign): the signature pad is Telerik's RadSignaturePad, a stand-in in stubs/Platform. A finger
     // draws one stroke through the stand-in's Draw(params Point[]) member, which raises StrokeCompleted.
     static void Sign(Element pad) =>
-        pad.GetType().GetMethod("Draw").Invoke(pad, new object[] { new Microsoft.Maui.Graphics.Point[] { new(10, 40), new(40, 10), new(70, 40), new(100, 10) } });
+        (pad.GetType().GetMethod("Draw") ?? throw new NotSupportedException($"{pad.GetType().Name} offers no Draw")).Invoke(pad, new object[] { new Microsoft.Maui.Graphics.Point[] { new(10, 40), new(40, 10), new(70, 40), new(100, 10) } });
 
     // photo: the photo button is tapped (the app then has the camera view capture, and DeviceHost.Camera
     // takes the picture); a camera view named directly captures through the stand-in's CaptureImage.
@@ -517,7 +517,7 @@ sealed class Phone
         }
         else
         {
-            view.GetType().GetMethod("CaptureImage").Invoke(view, new object[] { CancellationToken.None });
+            (view.GetType().GetMethod("CaptureImage") ?? throw new NotSupportedException($"{view.GetType().Name} takes no photo")).Invoke(view, new object[] { CancellationToken.None });
         }
     }
 }

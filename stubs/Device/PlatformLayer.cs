@@ -24,8 +24,8 @@ static class PlatformLayer
     {
         context = new MauiContext(new WindowServices(services, alert));
         var application = (Application)window.Parent;
-        application.Handler ??= new Shown<IApplication>(context, new() { ["Terminate"] = (_, _, _) => quit() });
-        window.Handler = new Shown<IWindow>(context, new());
+        application.Handler ??= new ShownElement<IApplication>(context, new() { ["Terminate"] = (_, _, _) => quit() });
+        window.Handler = new ShownElement<IWindow>(context, new());
         ((IWindow)window).Created();
         ((IWindow)window).Activated();
         Attach(window.Page);
@@ -43,16 +43,12 @@ static class PlatformLayer
         }
     }
 
-    sealed class Shown<T>(IMauiContext context, CommandMapper<T, Shown<T>> commands)
-        : ElementHandler<T, object>(new PropertyMapper<T, Shown<T>>(), commands) where T : class, IElement
+    sealed class ShownElement<T> : ElementHandler<T, object> where T : class, IElement
     {
-        protected override object CreatePlatformElement() => new();
+        public ShownElement(IMauiContext context, CommandMapper<T, ShownElement<T>> commands)
+            : base(new PropertyMapper<T, ShownElement<T>>(), commands) => SetMauiContext(context);
 
-        public override void SetVirtualView(IElement view)
-        {
-            SetMauiContext(context);
-            base.SetVirtualView(view);
-        }
+        protected override object CreatePlatformElement() => new();
     }
 
     sealed class ShownPage : ViewHandler<IView, object>
