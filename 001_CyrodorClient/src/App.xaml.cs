@@ -29,7 +29,7 @@ namespace Cyrodor.Client
                 await navPage.PushAsync(pageFactory.Get<LoginPage>());
             });
 
-            return new Window(new NavigationPage(navPage));
+            return new Window(navPage);
         }
     }
 }

@@ -166,6 +166,11 @@ public class NotificationManager
 }
 
 [AttributeUsage(AttributeTargets.Class)]
+public sealed class ApplicationAttribute : Attribute
+{
+}
+
+[AttributeUsage(AttributeTargets.Class)]
 public sealed class ActivityAttribute : Attribute
 {
     public string Theme { get; set; }
