@@ -32,9 +32,21 @@ public static class DeviceHost
     public static void Show(string kind, string text) => Shown?.Invoke(kind, text);
 
     /// <summary>
-    /// The camera: the bytes of the picture it takes.
+    /// The camera: the bytes of the picture it takes (by default a small grey scene, as a PNG file).
     /// </summary>
-    public static Func<byte[]> Camera { get; set; } = () => Array.Empty<byte>();
+    public static Func<byte[]> Camera { get; set; } = () =>
+    {
+        var scene = new byte[48, 64];
+        for (var y = 0; y < 48; y++)
+        {
+            for (var x = 0; x < 64; x++)
+            {
+                scene[y, x] = (byte)(x * 3 + y * 2);
+            }
+        }
+
+        return Png.Encode(scene);
+    };
 
     /// <summary>
     /// Raised when the phone moves (Facts.Latitude/Longitude already hold the new position).

@@ -1,8 +1,8 @@
 // Stand-in for Telerik's RadSignaturePad (Telerik.Maui.Controls): a real MAUI view that keeps the
 // strokes drawn on it (the device draws them with AddStroke), clears them, and saves what was drawn
 // as a PNG image (black strokes on white).
-using System.IO.Compression;
 using System.Windows.Input;
+using Cyrodor.Stubs;
 
 namespace Telerik.Maui.Controls;
 
@@ -77,46 +77,6 @@ public class RadSignaturePad : View
             }
         }
 
-        using var rows = new MemoryStream();
-        await using (var zlib = new ZLibStream(rows, CompressionLevel.Optimal, true))
-        {
-            for (var y = 0; y < height; y++)
-            {
-                zlib.WriteByte(0);
-                for (var x = 0; x < width; x++)
-                {
-                    zlib.WriteByte(pixels[y, x]);
-                }
-            }
-        }
-
-        var header = new byte[13];
-        System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header, width);
-        System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
-        header[8] = 8;
-        await outputStream.WriteAsync(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-        await WriteChunk(outputStream, "IHDR", header);
-        await WriteChunk(outputStream, "IDAT", rows.ToArray());
-        await WriteChunk(outputStream, "IEND", []);
-    }
-
-    private static async Task WriteChunk(Stream stream, string type, byte[] data)
-    {
-        var chunk = new byte[data.Length + 12];
-        System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(chunk, data.Length);
-        System.Text.Encoding.ASCII.GetBytes(type, chunk.AsSpan(4));
-        data.CopyTo(chunk, 8);
-        var crc = 0xFFFFFFFFu;
-        foreach (var b in chunk.AsSpan(4, data.Length + 4))
-        {
-            crc ^= b;
-            for (var k = 0; k < 8; k++)
-            {
-                crc = (crc & 1) != 0 ? 0xEDB88320u ^ (crc >> 1) : crc >> 1;
-            }
-        }
-
-        System.Buffers.Binary.BinaryPrimitives.WriteUInt32BigEndian(chunk.AsSpan(data.Length + 8), ~crc);
-        await stream.WriteAsync(chunk);
+        await outputStream.WriteAsync(Png.Encode(pixels));
     }
 }
