@@ -8,10 +8,12 @@ using System.Runtime.CompilerServices;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
+using CommunityToolkit.Maui.Views;
+using Telerik.Maui.Controls;
 
 namespace Cyrodor.Stubs;
 
-sealed class Phone
+public sealed class Phone
 {
     const string Help = """
         tap <text or name>            tap a button, image button (by its image), tapped text, table cell, tab
@@ -79,8 +81,7 @@ sealed class Phone
             while (line != null);
         }) { IsBackground = true }.Start();
 
-        ui.Settle(() => alerts.Count > 0);
-        Print();
+        Settle();
         while (!quit)
         {
             // The next command; work the app queued meanwhile (a reply, an alert) shows a new screen.
@@ -101,21 +102,43 @@ sealed class Phone
             }
             if (read)
             {
-                Console.WriteLine("> " + line);
-                try
-                {
-                    Do(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
-                }
-                catch (Exception e)
-                {
-                    Console.WriteLine("!! " + e.Message);
-                }
+                Command(line);
             }
-            ui.Settle(() => alerts.Count > 0);
-            if (!quit)
+            else
             {
-                Print();
+                Settle();
             }
+        }
+    }
+
+    /// <summary>
+    /// One command, as typed at the phone; the app then comes to rest and the screen is printed.
+    /// </summary>
+    public void Command(string line)
+    {
+        Console.WriteLine("> " + line);
+        try
+        {
+            Do(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine("!! " + e.Message);
+        }
+        Settle();
+    }
+
+    /// <summary>
+    /// The alerts open on the screen, oldest first.
+    /// </summary>
+    public IReadOnlyList<AlertArguments> Alerts => alerts.Select(i => i.Args).ToList();
+
+    void Settle()
+    {
+        ui.Settle(() => alerts.Count > 0);
+        if (!quit)
+        {
+            Print();
         }
     }
 
@@ -502,13 +525,12 @@ sealed class Phone
         }
     }
 
-    // HOOK (sign): the signature pad is Telerik's RadSignaturePad, a stand-in in stubs/Platform. A finger
-    // draws one stroke through the stand-in's Draw(params Point[]) member, which raises StrokeCompleted.
+    // sign: a finger draws one stroke on the signature pad (Telerik's RadSignaturePad, a stand-in in stubs/Platform).
     static void Sign(Element pad) =>
-        (pad.GetType().GetMethod("Draw") ?? throw new NotSupportedException($"{pad.GetType().Name} offers no Draw")).Invoke(pad, new object[] { new Microsoft.Maui.Graphics.Point[] { new(10, 40), new(40, 10), new(70, 40), new(100, 10) } });
+        ((RadSignaturePad)pad).AddStroke(new Microsoft.Maui.Graphics.Point[] { new(10, 40), new(40, 10), new(70, 40), new(100, 10) });
 
     // photo: the photo button is tapped (the app then has the camera view capture, and DeviceHost.Camera
-    // takes the picture); a camera view named directly captures through the stand-in's CaptureImage.
+    // takes the picture); a camera view (the toolkit's CameraView stand-in) named directly captures.
     static void Photo(Element view)
     {
         if (OwnTap(view) is { } tap)
@@ -517,7 +539,7 @@ sealed class Phone
         }
         else
         {
-            (view.GetType().GetMethod("CaptureImage") ?? throw new NotSupportedException($"{view.GetType().Name} takes no photo")).Invoke(view, new object[] { CancellationToken.None });
+            ((CameraView)view).CaptureImage(CancellationToken.None);
         }
     }
 }

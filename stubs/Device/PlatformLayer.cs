@@ -9,7 +9,7 @@ using Microsoft.Maui.Handlers;
 
 namespace Cyrodor.Stubs;
 
-static class PlatformLayer
+public static class PlatformLayer
 {
     // The keyed service MAUI's alert manager asks the window's services for (Page.DisplayAlert).
     const string DisplayAlert = "Microsoft.Maui.Controls.DisplayAlert";

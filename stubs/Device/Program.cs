@@ -2,7 +2,12 @@
 // MAUI Essentials the phone's implementation, makes this thread the app's UI thread, starts the app as
 // Android would, and then lets a person use it (Phone).
 using System.Text.Json;
+using Android.App;
+using Android.Content;
+using Android.Runtime;
+using Cyrodor.Client.Platforms.Android;
 using Cyrodor.Stubs;
+using Microsoft.Maui;
 
 var facts = JsonSerializer.Deserialize<DeviceFacts>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "device.json")));
 facts.DataFolder = Path.GetFullPath(facts.DataFolder, AppContext.BaseDirectory);
@@ -11,20 +16,25 @@ DeviceEssentials.Install();
 
 var ui = UiThread.Start();
 var phone = new Phone(ui);
-Launch(phone);
+ActivityThread.StartApplication();
+ActivityThread.StartActivity(phone);
 phone.Run(Console.In);
 
-// LAUNCH, as Android starts the app. To fill in once the client builds (this project then references
-// 001_CyrodorClient):
-// 1. create MainApplication and call its OnCreate(): the MauiApplication stand-in builds the app through
-//    CreateMauiApp() (MauiProgram.CreateMauiApp()), which makes the App and IPlatformApplication.Current;
-// 2. create MainActivity and call its protected OnCreate(null) as Android's activity thread does: its
-//    MauiAppCompatActivity stand-in has the App create its window (IApplication.CreateWindow); the Android
-//    stand-ins answer its permission requests from DeviceHost.Facts.GrantedPermissions and create and run
-//    the services it starts, on this thread;
-// 3. show the window: PlatformLayer.Show(Application.Current.Windows[0],
-//    IPlatformApplication.Current.Services, phone.Alert, phone.Quit).
-static void Launch(Phone phone)
+namespace Cyrodor.Stubs
 {
-    Console.WriteLine("(the app is not installed on this phone yet)");
+    /// <summary>
+    /// Stand-in for Android's ActivityThread, which starts the app: first the application class (MainApplication, which builds the app
+    /// through MauiProgram), then the launcher activity (MainActivity), whose window comes on screen.
+    /// </summary>
+    public static class ActivityThread
+    {
+        public static void StartApplication() => new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer).OnCreate();
+
+        public static void StartActivity(Phone phone)
+        {
+            var activity = new MainActivity { Intent = new Intent(Android.App.Application.Context, typeof(MainActivity)) };
+            new Instrumentation().CallActivityOnCreate(activity, null);
+            PlatformLayer.Show(Microsoft.Maui.Controls.Application.Current!.Windows[0], IPlatformApplication.Current!.Services, phone.Alert, phone.Quit);
+        }
+    }
 }

@@ -5,7 +5,7 @@ using Microsoft.Maui.Dispatching;
 
 namespace Cyrodor.Stubs;
 
-sealed class UiThread : SynchronizationContext, IDispatcherProvider, IDispatcher
+public sealed class UiThread : SynchronizationContext, IDispatcherProvider, IDispatcher
 {
     readonly Thread thread = Thread.CurrentThread;
     readonly Queue<Action> work = new();
