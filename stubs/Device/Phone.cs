@@ -133,7 +133,10 @@ public sealed class Phone
     /// </summary>
     public IReadOnlyList<AlertArguments> Alerts => alerts.Select(i => i.Args).ToList();
 
-    void Settle()
+    /// <summary>
+    /// Lets the app come to rest (see UiThread.Settle), then prints the screen.
+    /// </summary>
+    public void Settle()
     {
         ui.Settle(() => alerts.Count > 0);
         if (!quit)
