@@ -80,12 +80,9 @@ namespace Cyrodor.Client.ViewModels
             await using var readContext = await _readContext.CreateDbContextAsync();
             await using var writeContext = await _writeContext.CreateDbContextAsync();
 
-            // Jobs already in Submitted status are selected too, so each run sends them again
-            // along with completed, paused and failed ones.
             var jobsToSubmit = await readContext.Jobs
                 .Where(i =>
                     i.Status == JobStatus.Stopped ||
-                    i.Status == JobStatus.Submitted ||
                     i.Status == JobStatus.Paused ||
                     i.FailedToSubmit
                 ).ToListAsync();
@@ -112,7 +109,7 @@ namespace Cyrodor.Client.ViewModels
             // their status still matches the query.
             writeContext.UpdateRange(jobsToSubmit
                 .Where(i => updatedJobs.Any(j => j.UniqueId?.Equals(i.UniqueId) == true && j.EndTime.HasValue))
-                .Select(i => i.MarkSubmitted()));
+                .Select(i => i.MarkSubmitted() with { FailedToSubmit = false }));
             await writeContext.SaveChangesAsync();
         }
 
