@@ -61,11 +61,12 @@ public partial class ManageCrewPage : ContentPage
         await Navigation.PushModalAsync(_pageFactory.Get<RemoveLocalEmployeeModal, RemoveLocalEmployeeModalOptions>(new RemoveLocalEmployeeModalOptions(employee)));
     }
 
-    protected override void OnAppearing()
+    protected override async void OnAppearing()
     {
-        ViewModel?.RefreshCrewAsync().Wait();
-        
         base.OnAppearing();
+
+        if (ViewModel != null)
+            await ViewModel.RefreshCrewAsync();
     }
 
     private static T GetObjectFromImageButtonContext<T>(object? sender)
