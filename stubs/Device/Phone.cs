@@ -432,6 +432,7 @@ public sealed class Phone
         Switch toggle => () => toggle.IsToggled = !toggle.IsToggled,
         CheckBox checkBox => () => checkBox.IsChecked = !checkBox.IsChecked,
         RadioButton radio => () => radio.IsChecked = true,
+        Cell { IsEnabled: false } => null,
         Cell cell => () => typeof(Cell).GetMethod("OnTapped", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cell, null),
         View tapped when tapped.GestureRecognizers.OfType<TapGestureRecognizer>().Any() => () =>
         {
