@@ -25,7 +25,7 @@ public static class DeviceHost
     public static DeviceFacts Facts { get; set; } = new();
 
     /// <summary>
-    /// What the phone shows outside the app's pages: a toast, a notification, an opened link.
+    /// What the phone shows outside the app's pages: a toast, a notification (or one it scheduled), an opened link.
     /// </summary>
     public static event Action<string, string> Shown;
 

@@ -100,7 +100,8 @@ public class MainPageViewModel : INotifyPropertyChanged
                 }
                 else
                 {
-                    writeContext.Update(apiVersion);
+                    writeContext.Remove(localVersionInfo);
+                    await writeContext.AddAsync(apiVersion);
                 }
 
                 await writeContext.SaveChangesAsync();

@@ -58,9 +58,9 @@ public class TimeReportViewModel : INotifyPropertyChanged
         await using var readContext = await _readContext.CreateDbContextAsync();
 
         var today = DateTime.Today;
-        // This bound is midnight seven days before today, so that whole day is included. Any hour
-        // today gives the same bound.
-        var weekAgo = today.AddDays(-7).Date;
+        // This bound is midnight six days before today, so the week is today and the six whole days
+        // before it. Any hour today gives the same bound.
+        var weekAgo = today.AddDays(-6).Date;
 
         // Entries with Unknown status are left out. No upper bound is set, so later start times
         // are kept too.

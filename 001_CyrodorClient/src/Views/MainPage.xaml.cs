@@ -20,11 +20,12 @@ namespace Cyrodor.Client.Views
             BindingContext = viewModelFactory.Get<MainPageViewModel>();
         }
 
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
-            _ = GetLoggedInUser();
+            await GetLoggedInUser();
             _ = GetRelevantJobIdsAsync();
-            _ = VerifyVersion();
+            if (ViewModel!.LoggedInEmployee != null)
+                _ = VerifyVersion();
             _ = StoreLatestVersion();
             _ = SetPushNotificationsAsync();
 

@@ -1,6 +1,7 @@
 // Stand-in for Plugin.LocalNotification and Plugin.Firebase.CloudMessaging: a local notification is
-// shown on the device (DeviceHost.Show) at its scheduled time. No Firebase message reaches this
-// device, so no launch intent comes from a tapped push notification and OnNewIntent has none to hand on.
+// shown on the device (DeviceHost.Show) at its scheduled time and again at each repeat interval. No
+// Firebase message reaches this device, so no launch intent comes from a tapped push notification and
+// OnNewIntent has none to hand on.
 using Android.Content;
 using Cyrodor.Stubs;
 
@@ -31,13 +32,20 @@ namespace Plugin.LocalNotification
         public static LocalNotificationCenter Current { get; } = new();
 
         /// <summary>
-        /// Shows the notification at its time (at once without one), replacing a pending one with the
-        /// same id; a time already past is not scheduled.
+        /// Schedules the notification at its time (at once without one), replacing a pending one with the
+        /// same id, and shows it when due, again after each NotifyRepeatInterval. A past time is moved on
+        /// by whole intervals; without one it is not scheduled. The phone shows what it scheduled.
         /// </summary>
         public Task<bool> Show(NotificationRequest request)
         {
-            var due = (request.Schedule?.NotifyTime ?? DateTime.Now) - DateTime.Now;
-            if (due < TimeSpan.Zero && request.Schedule?.NotifyTime != null)
+            var time = request.Schedule?.NotifyTime;
+            var repeat = request.Schedule?.NotifyRepeatInterval > TimeSpan.Zero ? request.Schedule.NotifyRepeatInterval : null;
+            while (time < DateTime.Now && repeat != null)
+            {
+                time += repeat;
+            }
+
+            if (time < DateTime.Now)
             {
                 return Task.FromResult(false);
             }
@@ -49,10 +57,25 @@ namespace Plugin.LocalNotification
                 _pending[request.NotificationId] = cancel;
             }
 
-            Task.Delay(due > TimeSpan.Zero ? due : TimeSpan.Zero, cancel.Token).ContinueWith(
-                _ => DeviceHost.Show("notification", $"{request.Title}: {request.Description}"),
-                TaskContinuationOptions.OnlyOnRanToCompletion);
+            if (time != null)
+            {
+                DeviceHost.Show("scheduled", $"{request.Title} at {time:yyyy-MM-dd HH:mm}" + (repeat != null ? $", every {repeat.Value.TotalDays:0.##} days" : ""));
+            }
+
+            _ = Deliver(request, time ?? DateTime.Now, repeat, cancel.Token);
             return Task.FromResult(true);
+        }
+
+        static async Task Deliver(NotificationRequest request, DateTime time, TimeSpan? repeat, CancellationToken cancel)
+        {
+            do
+            {
+                var due = time - DateTime.Now;
+                await Task.Delay(due > TimeSpan.Zero ? due : TimeSpan.Zero, cancel).ConfigureAwait(false);
+                DeviceHost.Show("notification", $"{request.Title}: {request.Description}");
+                time += repeat ?? TimeSpan.Zero;
+            }
+            while (repeat != null);
         }
     }
 }
