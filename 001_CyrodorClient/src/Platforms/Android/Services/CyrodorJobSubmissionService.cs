@@ -15,6 +15,8 @@ public class CyrodorJobSubmissionService : Service
 {
     public static readonly Intent Intent = new(global::Android.App.Application.Context, typeof(CyrodorJobSubmissionService));
 
+    private static bool _timerRunning;
+
     public override IBinder? OnBind(Intent? intent)
     {
         return null;
@@ -46,10 +48,12 @@ public class CyrodorJobSubmissionService : Service
                 .CreateDbContextAsync();
             var user = await readContext.CrewMembers.FirstOrDefaultAsync(i => i.IsLoggedIn);
 
-            if (user != null)
+            // One timer for the whole process, however often the service is started
+            if (user != null && !_timerRunning)
             {
                 var config = await readContext.SystemConfig.FirstAsync(i => i.Name.Equals("JobSubmitInterval"));
 
+                _timerRunning = true;
                 Microsoft.Maui.Controls.Device.StartTimer(
                     TimeSpan.FromMinutes(Convert.ToInt32(config.Value)),
                     () =>

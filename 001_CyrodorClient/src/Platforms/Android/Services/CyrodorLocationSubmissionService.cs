@@ -18,6 +18,8 @@ public class CyrodorLocationSubmissionService : global::Android.App.Service
 {
     public static readonly Intent Intent = new Intent(global::Android.App.Application.Context, typeof(CyrodorLocationSubmissionService));
 
+    private static bool _timerRunning;
+
     /// <inheritdoc />
     public override IBinder? OnBind(Intent? intent) => null;
 
@@ -46,9 +48,11 @@ public class CyrodorLocationSubmissionService : global::Android.App.Service
         try
         {
             var crewMember = await context.CrewMembers.FirstOrDefaultAsync(i => i.IsLoggedIn);
-            if (crewMember != null)
+            // One timer for the whole process, however often the service is started
+            if (crewMember != null && !_timerRunning)
             {
                 var submitInterval = await context.SystemConfig!.FirstAsync(i => i.Name.Equals("LocationSubmitInterval"));
+                _timerRunning = true;
                 Microsoft.Maui.Controls.Device.StartTimer(TimeSpan.FromMinutes(Convert.ToInt32(submitInterval.Value)), () =>
                 {
                     _ = SubmitLocationData();

@@ -26,6 +26,8 @@ public class CyrodorLocationTrackingService : Service, ILocationListener
     // Build the intent that is used to start this service
     public static readonly Intent Intent = new Intent(global::Android.App.Application.Context, typeof(CyrodorLocationTrackingService));
 
+    private static bool _timerRunning;
+
     private static LocationManager LocationManager { get => global::Android.App.Application.Context.GetSystemService(LocationService) as LocationManager; }
 
     // Send a save location tracking after the application changes location
@@ -73,7 +75,8 @@ public class CyrodorLocationTrackingService : Service, ILocationListener
 
         var loggedInUser = await context.CrewMembers.FirstOrDefaultAsync(i => i.IsLoggedIn);
 
-        if (loggedInUser != null)
+        // One timer for the whole process, however often the service is started
+        if (loggedInUser != null && !_timerRunning)
         {
             var systemConfigRequestInteval = await context.SystemConfig.FirstAsync(i => i.Name.Equals("LocationRequestInterval"));
             var systemConfigRequestDistance = await context.SystemConfig.FirstAsync(i => i.Name.Equals("LocationRequestDistance"));
@@ -83,6 +86,7 @@ public class CyrodorLocationTrackingService : Service, ILocationListener
 
             LocationManager.RequestLocationUpdates(LocationManager.GpsProvider, requestInterval, requestDistance, this);
 
+            _timerRunning = true;
             // If the user doesn't move positions the OnLocationChanged() will not be called, so user location needs to be saved periodually 
             Microsoft.Maui.Controls.Device.StartTimer(TimeSpan.FromMilliseconds(requestInterval), () =>
                 {
