@@ -81,7 +81,7 @@ public class CyrodorJobSubmissionService : Service
         {
             var jobs = await readContext.Jobs
                 .Where(i => i.Status == JobStatus.Active ||
-                            i.Status == JobStatus.Stopped ||
+                            i.Status == JobStatus.Paused ||
                             i.Status == JobStatus.Stopped || i.FailedToSubmit == true).ToListAsync();
 
             var materials = await readContext.Materials.ToListAsync();
