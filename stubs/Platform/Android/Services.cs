@@ -1,6 +1,7 @@
 // Stand-in for Android.Locations, Android.Telephony and Android.Provider (Mono.Android): the system
-// services answer from the device (DeviceHost.Facts); a registered location listener hears every move
-// of the device (DeviceHost.LocationChanged).
+// services answer from the device (DeviceHost.Facts); a registered location listener hears each move
+// of the device (DeviceHost.LocationChanged) that takes it at least its minimum distance from the last
+// position it heard, the first being where the device is when it registers.
 using Android.Content;
 using Android.OS;
 using Cyrodor.Stubs;
@@ -40,7 +41,7 @@ namespace Android.Locations
 
         internal static readonly LocationManager Default = new();
 
-        private readonly Dictionary<ILocationListener, string> _listeners = new();
+        private readonly Dictionary<ILocationListener, Request> _listeners = new();
 
         private LocationManager() => DeviceHost.LocationChanged += OnDeviceMoved;
 
@@ -48,8 +49,11 @@ namespace Android.Locations
         {
             lock (_listeners)
             {
-                _listeners[listener] = provider;
+                _listeners[listener] = new Request(provider, minDistanceM);
             }
+
+            // The first fix comes later, on the thread that asked (its looper)
+            SynchronizationContext.Current?.Post(_ => OnDeviceMoved(), null);
         }
 
         public void RemoveUpdates(ILocationListener listener)
@@ -67,16 +71,37 @@ namespace Android.Locations
                 return;
             }
 
-            List<KeyValuePair<ILocationListener, string>> listeners;
+            List<KeyValuePair<ILocationListener, Request>> listeners;
             lock (_listeners)
             {
-                listeners = _listeners.ToList();
+                listeners = _listeners.Where(i => i.Value.Last is not { } last || DistanceM(last, latitude, longitude) >= i.Value.MinDistanceM).ToList();
+                listeners.ForEach(i => i.Value.Last = new Location(i.Value.Provider) { Latitude = latitude, Longitude = longitude });
             }
 
-            foreach (var (listener, provider) in listeners)
+            foreach (var (listener, request) in listeners)
             {
-                listener.OnLocationChanged(new Location(provider) { Latitude = latitude, Longitude = longitude });
+                listener.OnLocationChanged(request.Last);
             }
+        }
+
+        /// <summary>
+        /// The great-circle distance in metres on a sphere of the Earth's mean radius.
+        /// </summary>
+        private static double DistanceM(Location from, double latitude, double longitude)
+        {
+            double Rad(double degrees) => degrees * Math.PI / 180;
+            var a = Math.Pow(Math.Sin(Rad(latitude - from.Latitude) / 2), 2)
+                + Math.Cos(Rad(from.Latitude)) * Math.Cos(Rad(latitude)) * Math.Pow(Math.Sin(Rad(longitude - from.Longitude) / 2), 2);
+            return 2 * 6371009 * Math.Asin(Math.Sqrt(a));
+        }
+
+        private sealed class Request(string provider, float minDistanceM)
+        {
+            public string Provider { get; } = provider;
+
+            public float MinDistanceM { get; } = minDistanceM;
+
+            public Location Last { get; set; }
         }
     }
 }
