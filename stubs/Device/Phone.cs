@@ -433,6 +433,14 @@ public sealed class Phone
         CheckBox checkBox => () => checkBox.IsChecked = !checkBox.IsChecked,
         RadioButton radio => () => radio.IsChecked = true,
         Cell cell => () => typeof(Cell).GetMethod("OnTapped", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cell, null),
+        // A label with a tappable span (a link inside its text): the tap reaches the span's recognizers.
+        Label label when label.FormattedText?.Spans.Any(i => i.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) == true => () =>
+        {
+            foreach (var gesture in label.FormattedText.Spans.SelectMany(i => i.GestureRecognizers).OfType<TapGestureRecognizer>())
+            {
+                typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gesture, new object[] { label, null });
+            }
+        },
         View tapped when tapped.GestureRecognizers.OfType<TapGestureRecognizer>().Any() => () =>
         {
             foreach (var gesture in tapped.GestureRecognizers.OfType<TapGestureRecognizer>())

@@ -42,10 +42,13 @@ public partial class ManageHeatStressPage : ContentPage
 		if (employee == null)
 			return;
 
-		await Navigation.PushModalAsync(_pageFactory.Get<HeatStressAcknowledgement, HeatStressAcknowledgementData>(new HeatStressAcknowledgementData
+		var modal = _pageFactory.Get<HeatStressAcknowledgement, HeatStressAcknowledgementData>(new HeatStressAcknowledgementData
 		{
 			EmployeesRequiringAcknowledgement = [employee],
 			AcknowledgementOverrideDate = result.Date
-		}));
+		});
+		// Once stored, the acknowledgement shows in the results as not yet sent.
+		modal.SetOnAcknowledgementCompleted(() => _ = ViewModel.RefreshResultsAsync());
+		await Navigation.PushModalAsync(modal);
 	}
 }

@@ -69,6 +69,10 @@ public partial class HeatStressAcknowledgement : ContentPage
     {
         ViewModel.Acknowledgements.RemoveAt(ViewModel.Acknowledgements.Count - 1);
         ViewModel.CurrentItemIndex -= 1;
+        // The worker gone back to takes a new photo and signs again, not with the next worker's.
+        ViewModel.CurrentPhotoData = null;
+        ViewModel.CurrentSignatureData = null;
+        SignaturePad.ClearCommand.Execute(this);
     }
 
     private async void OnNextClicked(object sender, EventArgs e)
