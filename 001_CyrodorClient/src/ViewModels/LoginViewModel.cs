@@ -225,8 +225,8 @@ namespace Cyrodor.Client.ViewModels
             
             await GetDeviceInfoAsync();
 
-            // Null, 0 and 1 all end the login here, before any remote call.
-            if (EmployeeId is not > 1)
+            // Null and 0 end the login here, before any remote call.
+            if (EmployeeId is not > 0)
                 return null;
 
             // This row is read before syncing so that the stored record for this employee can be
@@ -250,9 +250,9 @@ namespace Cyrodor.Client.ViewModels
             if (employee is null)
                 return null;
             
-            // An undetermined verification is returned without telemetry, data refresh, saving or
+            // A mismatched phone number is returned without telemetry, data refresh, saving or
             // starting background services.
-            if (employee.VerificationState is EmployeeVerificationState.Undetermined)
+            if (employee.VerificationState is EmployeeVerificationState.Mismatch)
                 return employee;
             
             SetTelemetryData(employee);
@@ -790,15 +790,12 @@ namespace Cyrodor.Client.ViewModels
                 // with the same names.
                 await writeContext.AddRangeAsync(records);
                 await writeContext.SaveChangesAsync();
+                IsInitialized = true;
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
             }
-            
-
-            // This is set even after a failure, so the records are not retried for this instance.
-            IsInitialized = true;
         }
         
         /// <summary>
