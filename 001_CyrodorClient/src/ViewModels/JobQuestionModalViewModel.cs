@@ -102,10 +102,9 @@ public class JobQuestionModalViewModel : INotifyPropertyChanged
 
 
     /// <summary>
-    /// Options are split on a comma followed by two spaces. A single-space separator leaves the
-    /// options joined.
+    /// Options are split on each comma and trimmed, so "A, B,C" gives three options.
     /// </summary>
-    public List<string>? CurrentDropdownResponses => CurrentQuestion?.DropdownAnswerOptions.Split(",  ").ToList();
+    public List<string>? CurrentDropdownResponses => CurrentQuestion?.DropdownAnswerOptions.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries).ToList();
     
     public bool IsPreviousButtonEnabled => CurrentQuestionIndex > 0;
 
@@ -230,6 +229,17 @@ public class JobQuestionModalViewModel : INotifyPropertyChanged
     }
 
     /// <summary>
+    /// Undoes the follow-ups the answer to the question at baseIndex inserted right after it (only
+    /// inserted questions have a parent), so a changed answer gets only its own follow-ups.
+    /// </summary>
+    public void RemoveFollowupQuestions(int baseIndex)
+    {
+        var queue = IsStartQuestion ? QuestionData.JobStartData.JobStartQuestions : QuestionData.JobStopData.JobStopQuestions;
+        while (baseIndex + 1 < queue.Count && queue[baseIndex + 1].ParentQuestionId != null)
+            queue.RemoveAt(baseIndex + 1);
+    }
+
+    /// <summary>
     /// Inserts the follow-up chain for one answer into the live question list. Each inserted
     /// question becomes the next base, so the loop stops only when a question has neither a
     /// follow-up matching the answer nor one with an empty condition.
@@ -242,7 +252,7 @@ public class JobQuestionModalViewModel : INotifyPropertyChanged
             // Yes/True and No/False count as the same answer, so a follow-up conditioned on either
             // spelling matches. Any other answer leaves the list empty, and only an unconditioned
             // follow-up can then match.
-            if (baseQuestion.AnswerValueType?.Equals("bool", StringComparison.OrdinalIgnoreCase) == true)
+            if (baseQuestion.AnswerValueType?.Equals("Boolean", StringComparison.OrdinalIgnoreCase) == true)
             {
                 switch (answer?.Answer)
                 {
@@ -287,6 +297,7 @@ public class JobQuestionModalViewModel : INotifyPropertyChanged
                 IsRequired = baseQuestion.IsRequired,
                 IsActive = baseQuestion.IsActive,
                 AnswerValueType = followupQuestion.AnswerValueType,
+                DropdownAnswerOptions = followupQuestion.DropdownAnswerOptions,
                 FollowupQuestions = followupQuestion.FollowupQuestions
             };
 

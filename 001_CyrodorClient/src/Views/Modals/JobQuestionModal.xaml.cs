@@ -31,6 +31,7 @@ public partial class JobQuestionModal : ContentPage
     private void OnPreviousClicked(object sender, EventArgs e)
     {
         ViewModel.JobAnswers.RemoveAt(ViewModel.JobAnswers.Count - 1);
+        ViewModel.RemoveFollowupQuestions(ViewModel.CurrentQuestionIndex - 1);
         ViewModel.CurrentQuestionIndex--;
     }
 
