@@ -281,7 +281,7 @@ public class JobStartViewModel : INotifyPropertyChanged
         // and is auto-selected below.
         if (jobTypes.Count == 0) jobTypes.Add(new() { Id = 1, JobType = "Maintenance" });
         
-        jobTypes = jobTypes.OrderByDescending(i => i.Id).ToList();
+        jobTypes = jobTypes.OrderBy(i => i.Id).ToList();
         JobTypes = jobTypes.Select(i => i.JobType).ToList();
         if (JobTypes.Count == 1) SelectedJobTypeString = JobTypes.First();
 
@@ -308,7 +308,7 @@ public class JobStartViewModel : INotifyPropertyChanged
     }
 
     public void GetSelectedJobType(string? jobTypeString) =>
-        JobType = (JobType)Enum.Parse(typeof(JobType), jobTypeString.RemoveWhiteSpace());
+        JobType = Enum.TryParse<JobType>(jobTypeString.RemoveWhiteSpace(), out var jobType) ? jobType : Domain.Enums.JobType.Unknown;
 
     public async Task<bool> StartJob()
     {
@@ -316,7 +316,7 @@ public class JobStartViewModel : INotifyPropertyChanged
         await using var writeContext = await _writeContext.CreateDbContextAsync();
         var success = false;
 
-        GetSelectedJobType(SelectedJobTypeString ?? "None");
+        GetSelectedJobType(SelectedJobTypeString ?? "Unknown");
         if (!CanStartJob) return false;
 
         var locationData = await GetLocationData();
@@ -339,8 +339,8 @@ public class JobStartViewModel : INotifyPropertyChanged
         
         // Uses the heat index recorded today; with no row for today the value sent is zero.
         var heatIndexConfig = await readContext.HeatIndexData.FirstOrDefaultAsync(i => ((DateTime)i.CreatedDate).Date == DateTime.Today.Date);
-        // One heat-stress entry is built for every loaded crew member, whether selected or not.
-        var heatIndexTrackingEntries = CrewMembers.Select(i => new ClientHeatStressTracking
+        // One heat-stress entry is built for each selected crew member starting the job.
+        var heatIndexTrackingEntries = crewMembers.Select(i => new ClientHeatStressTracking
         {
             EmployeeId = i.Id,
             Date = DateTime.Now,

@@ -51,18 +51,35 @@ public partial class JobStartTabPage
 
     private async void OnStartJobClicked(object sender, EventArgs e)
     {
+        // Without a job type, a work order and selected crew the start fails at once, before any
+        // answer or acknowledgement is stored.
+        ViewModel.GetSelectedJobType(ViewModel.SelectedJobTypeString ?? "Unknown");
+        if (!ViewModel.CanStartJob)
+        {
+            await StartJob();
+            return;
+        }
+
         await HandleJobStartQuestions();
         var employeesRequiringAcknowledgement = await ViewModel.GetEmployeesRequiringHeatAcknowledgement();
         if (employeesRequiringAcknowledgement.Any())
         {
-            await Navigation.PushModalAsync(_pageFactory.Get<HeatStressAcknowledgement, HeatStressAcknowledgementData>(
+            var modal = _pageFactory.Get<HeatStressAcknowledgement, HeatStressAcknowledgementData>(
                 new HeatStressAcknowledgementData()
                 {
                     EmployeesRequiringAcknowledgement = employeesRequiringAcknowledgement
-                }));
+                });
+            // The job starts once the acknowledgements are stored.
+            modal.SetOnAcknowledgementCompleted(() => _ = StartJob());
+            await Navigation.PushModalAsync(modal);
             return;
         }
 
+        await StartJob();
+    }
+
+    private async Task StartJob()
+    {
         ViewModel.IsBusy = true;
         ViewModel.BusyMessage = "Attempting to submit job...";
         if (!await ViewModel.StartJob())
@@ -88,7 +105,7 @@ public partial class JobStartTabPage
                         QuestionType = QuestionType.JobStart,
                         JobStartData = new JobStartData()
                         {
-                            JobStartQuestions = ViewModel.JobStartQuestions,
+                            JobStartQuestions = ViewModel.JobStartQuestions.ToList(),
                             CanStartJob = ViewModel.CanStartJob,
                             CrewMembers = ViewModel.CrewMembers,
                             JobStartAnswers = ViewModel.JobStartAnswers,
