@@ -20,7 +20,7 @@ public sealed class Phone
         tap <list> <n> [text]         tap inside the n-th item of a list (its first tappable part without text)
         type <name> <text>            type into an entry or editor
         pick <name> <item>            choose a picker's item
-        check <name> on|off           set a switch, check box or radio button
+        check <name> [on|off]         set a switch, check box or radio button (on unless off is given)
         time <name> HH:mm             set a time picker
         select <list> <n>             select the n-th item of a list
         refresh <name>                pull a refresh view
@@ -172,7 +172,7 @@ public sealed class Phone
                 picker.SelectedIndex = index >= 0 ? index : throw new ArgumentException($"{picker.Items.Count} items, none is {Rest(2)}");
                 break;
             case "check":
-                Check(Find(words[1]).View, words[2] == "on");
+                Check(Find(words[1]).View, words.Length < 3 || words[2] == "on");
                 break;
             case "time":
                 ((TimePicker)Find(words[1]).View).Time = TimeSpan.Parse(words[2], CultureInfo.InvariantCulture);

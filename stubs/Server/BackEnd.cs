@@ -54,8 +54,9 @@ public static class BackEnd
         });
         api.MapPost("/dispatch/work-orders/query", (DispatchWorkOrderRequest request, ServerState s) =>
         {
+            // An empty status list (the app's refresh sends the statuses it stores, and it stores none) filters no status.
             var statusIds = request.StatusItems.Select(i => i.Id).ToList();
-            return s.WorkOrders.Where(i => request.LocationIds.Contains(i.LocationId) && statusIds.Contains((int)i.Status)
+            return s.WorkOrders.Where(i => request.LocationIds.Contains(i.LocationId) && (statusIds.Count == 0 || statusIds.Contains((int)i.Status))
                 && (request.StartDate is null || i.WorkOrderDate >= request.StartDate)
                 && (request.EndDate is null || i.WorkOrderDate <= request.EndDate)
                 && TextMatches(i.Customer, request.Customer) && TextMatches(i.Service, request.Service)
