@@ -1,0 +1,184 @@
+using Cyrodor.Client.Data.Contexts;
+using Cyrodor.Client.Data.Dtos;
+using Cyrodor.Client.Data.Enums;
+using Cyrodor.Client.Data.Models;
+using Cyrodor.Client.Services;
+using Cyrodor.Client.Views;
+using Cyrodor.Client.Views.Modals;
+using Cyrodor.Domain.Dtos;
+using Cyrodor.Domain.Enums;
+using Cyrodor.Domain.Models;
+using Cyrodor.Tests.Api;
+using Cyrodor.Tests.App;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace Cyrodor.Tests.Jobs;
+
+[Collection(ServerCollection.Name)]
+public class StartJobTests(ServerFixture server)
+{
+    static readonly ClientEmployee Maria = new() { Id = 2, Name = "Maria Santos", LocationId = 28 };
+
+    static CyrodorReadContext Read(AppFixture app) =>
+        app.Services.GetRequiredService<IDbContextFactory<CyrodorReadContext>>().CreateDbContext();
+
+    static void Store(AppFixture app, params object[] rows)
+    {
+        using var write = app.Services.GetRequiredService<IDbContextFactory<CyrodorWriteContext>>().CreateDbContext();
+        write.AddRange(rows);
+        write.SaveChanges();
+    }
+
+    // Maria logged in, with her security locations (Antigo selected), on the Start Job page's Dispatch tab, refreshed.
+    AppFixture OnDispatch()
+    {
+        var app = AppFixture.Start(server, Maria);
+        Store(app, new SecurityLocation { Id = 28, Name = "Antigo WI", EmployeeId = 2, IsSelected = true },
+            new SecurityLocation { Id = 31, Name = "Wausau WI", EmployeeId = 2 });
+        app.Phone.Command("tap Start Job");
+        app.Phone.Command("tap Dispatch");
+        app.Phone.Command("refresh refresh1");
+        return app;
+    }
+
+    [Fact]
+    public void StartJob_AcknowledgesTheCrew_ThenStoresAndSendsTheJob()
+    {
+        using var app = AppFixture.Start(server, Maria);
+        Store(app, new ClientEmployee { Id = 1, Name = "Dale Kowalski", LocationId = 28 }, new ClientEmployee { Id = 3, Name = "Tom Becker", LocationId = 28 });
+        app.Phone.Command("tap Start Job");
+        app.Phone.Command("pick picker1 Maintenance");
+        app.Phone.Command("type entry1 1001");
+        app.Phone.Command("check check1 on"); // Maria
+        app.Phone.Command("check check2 on"); // Dale
+        app.Phone.Command("tap Start");
+        foreach (var button in new[] { "Next", "Submit" })
+        {
+            Assert.IsType<HeatStressAcknowledgement>(app.Page);
+            app.Phone.Command("photo Camera");
+            app.Phone.Command("sign SignaturePad");
+            app.Phone.Command("tap " + button);
+        }
+
+        Assert.Contains("1001", Assert.IsType<MainPage>(app.Page).ViewModel!.ActiveJobIds);
+        using var read = Read(app);
+        var jobs = read.Jobs.OrderBy(i => i.EmployeeId).ToList();
+        Assert.Equal([1, 2], jobs.Select(i => i.EmployeeId));
+        Assert.All(jobs, i => Assert.Equal((1001, JobType.Maintenance, JobStatus.Active, 45.1403, -89.1523), (i.WorkOrderId, i.Type, i.Status, i.StartLatitude, i.StartLongitude)));
+        Assert.Equal([1, 2], read.LocationTrackingData.Where(i => i.WorkOrderId == 1001).Select(i => i.EmployeeId).OrderBy(i => i));
+        Assert.Equal([EmployeeState.OnJob, EmployeeState.OnJob, EmployeeState.OffJob], read.CrewMembers.OrderBy(i => i.Id).Select(i => i.JobState));
+        Assert.Equal(jobs.Select(i => i.UniqueId), server.State.Jobs.OrderBy(i => i.EmployeeId).Select(i => i.UniqueId));
+        Assert.Equal([1, 2], server.State.HeatStressTracking.Where(i => i.Date.Date == DateTime.Today).Select(i => i.EmployeeId).Order());
+    }
+
+    [Theory]
+    [InlineData(null, "1001", true)]
+    [InlineData("Snow Removal", "1001", true)]
+    [InlineData("Maintenance", null, true)]
+    [InlineData("Maintenance", "1001", false)]
+    public void StartJob_WithoutAJobTypeItKnows_AWorkOrderOrCrew_FailsBeforeAnyQuestion(string? jobType, string? workOrder, bool crew)
+    {
+        using var app = AppFixture.Start(server, Maria);
+        Store(app, new CyrodorJobQuestion { MmsQuestionId = 101, Question = "Safe?", LocationId = 28, IsJobStart = true, AnswerValueType = "Boolean" });
+        app.Phone.Command("tap Start Job");
+        var page = Assert.IsType<JobStartTabPage>(app.Page);
+        page.ViewModel.SelectedJobTypeString = jobType;
+        if (workOrder != null) app.Phone.Command("type entry1 " + workOrder);
+        if (crew) app.Phone.Command("check check1 on");
+
+        app.Phone.Command("tap Start");
+
+        Assert.Equal(TranslateHelper.Translate("StartJobFailTitle"), Assert.Single(app.Phone.Alerts).Title);
+        Assert.Same(page, app.Page);
+        using var read = Read(app);
+        Assert.Empty(read.Jobs);
+        Assert.Empty(server.State.Jobs);
+        Assert.Equal(EmployeeState.OffJob, read.CrewMembers.Single().JobState);
+    }
+
+    [Fact]
+    public void Questions_ABooleanFollowUpKeepsItsDropdown_PreviousUndoesIt_AndTheAnswersAreStoredAndSent()
+    {
+        using var app = AppFixture.Start(server, Maria);
+        var followUp = new CyrodorJobQuestion { MmsQuestionId = 2, Question = "Why not?", IsJobStart = true, AnswerValueType = "Dropdown",
+            DropdownAnswerOptions = "Ice, Wind,Dark", ParentQuestionId = 1, QuestionCondition = "False" };
+        var questions = new List<CyrodorJobQuestion>
+        {
+            new() { MmsQuestionId = 1, Question = "Safe?", IsJobStart = true, AnswerValueType = "Boolean", FollowupQuestions = [followUp] },
+            new() { MmsQuestionId = 3, Question = "Tool?", IsJobStart = true, AnswerValueType = "Dropdown", DropdownAnswerOptions = "Rake, Shovel" }
+        };
+        var modal = app.Pages.Get<JobQuestionModal, JobQuestionModalData>(new JobQuestionModalData
+        {
+            QuestionType = QuestionType.JobStart,
+            JobStartData = new JobStartData { JobStartQuestions = questions, WorkOrderId = 1001 }
+        });
+        app.Run(() => app.Window.Navigation.PushModalAsync(modal));
+        app.Phone.Settle();
+
+        app.Phone.Command("check radio2 on"); // "No" pairs with the condition "False"
+        app.Phone.Command("tap Next");
+        Assert.Equal("Why not?", modal.ViewModel.CurrentQuestionTitle);
+        Assert.Equal(["Ice", "Wind", "Dark"], modal.ViewModel.CurrentDropdownResponses);
+        app.Phone.Command("tap Previous");
+        app.Phone.Command("check radio1 on");
+        app.Phone.Command("tap Next");
+        Assert.Equal("Tool?", modal.ViewModel.CurrentQuestionTitle);
+        Assert.Equal(["Rake", "Shovel"], modal.ViewModel.CurrentDropdownResponses);
+        app.Phone.Command("pick picker1 Shovel");
+        app.Phone.Command("tap Submit");
+
+        Assert.True(modal.Completion.IsCompletedSuccessfully);
+        Assert.Empty(app.Window.Navigation.ModalStack);
+        Assert.Equal([(1, "Yes"), (3, "Shovel")], Read(app).CyrodorJobAnswers.AsEnumerable().Select(i => (i.QuestionId, i.Answer)));
+        Assert.Equal([(1, "Yes", 2), (3, "Shovel", 2)], server.State.JobAnswers.Select(i => (i.QuestionId, i.Answer, i.EmployeeId)));
+    }
+
+    [Fact]
+    public void Dispatch_DoneSavesTheFilter_TheRefreshUsesIt_AndTappingAnOrderFillsManualEntry()
+    {
+        using var app = OnDispatch();
+        var page = Assert.IsType<JobStartTabPage>(app.Page);
+        Assert.Equal([1001, 1002, 1003], page.ViewModel.WorkOrders.Select(i => i.WorkOrderId)); // this week's, at Antigo
+        app.Phone.Command("tap filter");
+        app.Phone.Command("check check1 on"); // show memos
+        app.Phone.Command("type entry2 Lawn"); // service
+        app.Phone.Command("tap angle_down.svg"); // the locations
+        app.Phone.Command("check check3 on"); // Wausau
+        app.Phone.Command("tap Done");
+        app.Phone.Command("refresh refresh1");
+
+        Assert.Equal([(1001, true), (1004, false)], page.ViewModel.WorkOrders.Select(i => (i.WorkOrderId, i.ShowMemo)));
+        app.Phone.Command("tap list1 1");
+        Assert.Equal(TranslateHelper.Translate("ManualEntryTitle"), page.GetVisualTreeDescendants().OfType<Telerik.Maui.Controls.RadTabView>().Single().SelectedItem.HeaderText);
+        Assert.Equal((1001, "Maintenance"), (page.ViewModel.WorkOrderId, page.ViewModel.SelectedJobTypeString));
+    }
+
+    [Fact]
+    public void Queue_PlusAddsAndCheckRemoves_TheQueueRemovesClearsAndOpensStartJob()
+    {
+        using var app = OnDispatch();
+        foreach (var item in new[] { 1, 2, 3 }) app.Phone.Command($"tap list1 {item} plus.svg");
+        app.Phone.Command("tap list1 1 check.svg");
+        Assert.Equal([("toast", "Added to queue"), ("toast", "Added to queue"), ("toast", "Added to queue"), ("toast", "Removed from queue")],
+            app.Shown.Where(i => i.Kind == "toast"));
+        Assert.Equal([1002, 1003], Read(app).QueuedWorkOrders.Select(i => i.WorkOrderId).OrderBy(i => i));
+
+        app.Phone.Command("back");
+        app.Phone.Command("tap settings.svg");
+        app.Phone.Command("tap Manage Queue");
+        var queue = Assert.IsType<QueuedWorkOrdersModal>(app.Page);
+        app.Phone.Command("tap list1 1 check.svg");
+        Assert.Equal([1003], queue.ViewModel.WorkOrders.Select(i => i.WorkOrderId));
+        Assert.Equal([1003], Read(app).QueuedWorkOrders.Select(i => i.WorkOrderId));
+        app.Phone.Command("tap list1 1");
+        Assert.Equal(1003, Assert.IsType<JobStartTabPage>(app.Page).ViewModel.WorkOrderId);
+        app.Phone.Command("back");
+        app.Phone.Command("tap Clear Queue");
+        Assert.Empty(queue.ViewModel.WorkOrders);
+        Assert.Empty(Read(app).QueuedWorkOrders);
+        app.Phone.Command("tap Done");
+        Assert.IsType<MainPage>(app.Page);
+    }
+}
