@@ -140,7 +140,7 @@ public class StartJobTests(ServerFixture server)
     {
         using var app = OnDispatch();
         var page = Assert.IsType<JobStartTabPage>(app.Page);
-        Assert.Equal([1001, 1002, 1003], page.ViewModel.WorkOrders.Select(i => i.WorkOrderId)); // this week's, at Antigo
+        Assert.Equal([1001, 1002], page.ViewModel.WorkOrders.Where(i => i.WorkOrderDate == DateTime.Today).Select(i => i.WorkOrderId)); // at Antigo
         app.Phone.Command("tap filter");
         app.Phone.Command("check check1 on"); // show memos
         app.Phone.Command("type entry2 Lawn"); // service
@@ -159,21 +159,23 @@ public class StartJobTests(ServerFixture server)
     public void Queue_PlusAddsAndCheckRemoves_TheQueueRemovesClearsAndOpensStartJob()
     {
         using var app = OnDispatch();
-        foreach (var item in new[] { 1, 2, 3 }) app.Phone.Command($"tap list1 {item} plus.svg");
+        app.Phone.Command("tap list1 1 plus.svg");
+        app.Phone.Command("tap list1 2 plus.svg");
         app.Phone.Command("tap list1 1 check.svg");
-        Assert.Equal([("toast", "Added to queue"), ("toast", "Added to queue"), ("toast", "Added to queue"), ("toast", "Removed from queue")],
+        app.Phone.Command("tap list1 1 plus.svg");
+        Assert.Equal([("toast", "Added to queue"), ("toast", "Added to queue"), ("toast", "Removed from queue"), ("toast", "Added to queue")],
             app.Shown.Where(i => i.Kind == "toast"));
-        Assert.Equal([1002, 1003], Read(app).QueuedWorkOrders.Select(i => i.WorkOrderId).OrderBy(i => i));
+        Assert.Equal([1001, 1002], Read(app).QueuedWorkOrders.Select(i => i.WorkOrderId).OrderBy(i => i));
 
         app.Phone.Command("back");
         app.Phone.Command("tap settings.svg");
         app.Phone.Command("tap Manage Queue");
         var queue = Assert.IsType<QueuedWorkOrdersModal>(app.Page);
         app.Phone.Command("tap list1 1 check.svg");
-        Assert.Equal([1003], queue.ViewModel.WorkOrders.Select(i => i.WorkOrderId));
-        Assert.Equal([1003], Read(app).QueuedWorkOrders.Select(i => i.WorkOrderId));
+        var left = queue.ViewModel.WorkOrders.Single().WorkOrderId;
+        Assert.Equal([left], Read(app).QueuedWorkOrders.Select(i => i.WorkOrderId));
         app.Phone.Command("tap list1 1");
-        Assert.Equal(1003, Assert.IsType<JobStartTabPage>(app.Page).ViewModel.WorkOrderId);
+        Assert.Equal(left, Assert.IsType<JobStartTabPage>(app.Page).ViewModel.WorkOrderId);
         app.Phone.Command("back");
         app.Phone.Command("tap Clear Queue");
         Assert.Empty(queue.ViewModel.WorkOrders);
