@@ -83,7 +83,7 @@ public static class BackEnd
         api.MapGet("/locations/{id}/values", (int id, ServerState s) => FromLocation(s, id, i => i.Values));
         api.MapGet("/locations/{id}/push-notifications", (int id, ServerState s) => FromLocation(s, id, i => i.PushNotifications));
         api.MapGet("/locations/{id}/job-types", (int id, bool isSnowSeason, ServerState s) =>
-            FromLocation(s, id, i => isSnowSeason ? i.SnowJobTypes : i.JobTypes));
+            FromLocation(s, id, i => isSnowSeason ? i.JobTypes.Concat(i.SnowJobTypes).ToList() : i.JobTypes));
 
         api.MapPost("/job-answers", (List<CyrodorJobAnswer> answers, ServerState s) =>
         {

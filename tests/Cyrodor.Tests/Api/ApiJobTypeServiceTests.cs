@@ -16,7 +16,7 @@ public class ApiJobTypeServiceTests
     {
         var snow = await api.GetJobTypesAsync(28, true);
 
-        Assert.Equal([JobType.Plow, JobType.Salt, JobType.ShopSaltLoader], snow.Select(i => Enum.Parse<JobType>(i.Replace(" ", ""))));
+        Assert.Equal([JobType.Maintenance, JobType.Service, JobType.Install, JobType.Plow, JobType.Salt, JobType.ShopSaltLoader], snow.Select(i => Enum.Parse<JobType>(i.Replace(" ", ""))));
         Assert.Equal(["Maintenance", "Service", "Install"], await api.GetJobTypesAsync(28, false));
     }
 }
