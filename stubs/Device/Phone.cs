@@ -38,6 +38,7 @@ public sealed class Phone
     readonly List<(AlertArguments Args, TaskCompletionSource<bool> Answer)> alerts = new();
     readonly ConditionalWeakTable<Element, ConditionalWeakTable<object, View>> itemViews = new();
     List<Shown> screen = new();
+    List<Page> shownBefore = new();
     bool quit;
 
     public Phone(UiThread ui)
@@ -117,6 +118,7 @@ public sealed class Phone
     public void Command(string line)
     {
         Console.WriteLine("> " + line);
+        ShownBefore();
         try
         {
             Do(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
@@ -138,10 +140,23 @@ public sealed class Phone
     /// </summary>
     public void Settle()
     {
-        ui.Settle(() => alerts.Count > 0);
+        ShownBefore();
+        // The app waits for the person when an alert is open or a page it showed since its pending
+        // handlers began is on top (a handler awaiting that page's answer).
+        ui.Settle(() => alerts.Count > 0 || CurrentPage() is { } top && !shownBefore.Contains(top));
         if (!quit)
         {
             Print();
+        }
+    }
+
+    // The window's pages when no handler is pending: those the app shows later are new to the person.
+    void ShownBefore()
+    {
+        var window = Application.Current?.Windows.FirstOrDefault();
+        if (ui.Pending == 0)
+        {
+            shownBefore = window?.Page == null ? new() : window.Navigation.ModalStack.Concat(window.Page.Navigation.NavigationStack).ToList();
         }
     }
 

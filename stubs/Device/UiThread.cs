@@ -84,6 +84,11 @@ public sealed class UiThread : SynchronizationContext, IDispatcherProvider, IDis
             && (handlers == 0 || waiting() || DateTime.Now - start > TimeSpan.FromSeconds(10)));
     }
 
+    /// <summary>
+    /// The app's async handlers that have not finished.
+    /// </summary>
+    public int Pending => handlers;
+
     public override void OperationStarted() => Interlocked.Increment(ref handlers);
 
     public override void OperationCompleted() => Interlocked.Decrement(ref handlers);
