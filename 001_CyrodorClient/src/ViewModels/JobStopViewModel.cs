@@ -331,7 +331,7 @@ public class JobStopViewModel(
 
     /// <summary>
     /// Returns false when the server returns a different number of job or material entries than
-    /// were sent. Nothing after the first save is then persisted.
+    /// were sent, or when a step fails. Nothing after the first save is then persisted.
     /// </summary>
     public async Task<bool> StopJob()
     {
@@ -493,6 +493,7 @@ public class JobStopViewModel(
         catch (Exception e)
         {
             Console.WriteLine(e.Message);
+            return false;
         }
 
         return true;
@@ -518,10 +519,8 @@ public class JobStopViewModel(
         if (existingAcknowledgements.Count != 0)
         {
             // Update last acknowledgement time now
-            employees.ForEach(emp =>
-            {
-                emp = emp with { LastHeatStressAcknowledgement = DateTime.Now };
-            });
+            for (var i = 0; i < employees.Count; i++)
+                employees[i] = employees[i] with { LastHeatStressAcknowledgement = DateTime.Now };
 
             try
             {

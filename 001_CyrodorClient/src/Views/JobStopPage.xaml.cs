@@ -59,6 +59,7 @@ public partial class JobStopPage : ContentPage
         {
             await DisplayAlert(TranslateHelper.Translate("NoConnection"), TranslateHelper.Translate("NoConnectionJobSubmit"),
                 TranslateHelper.Translate("InfoMessageOkay"));
+            return;
         }
         
         await HandleJobStopQuestions();
@@ -102,7 +103,7 @@ public partial class JobStopPage : ContentPage
         {
             if (!ViewModel!.JobStopQuestions.Any()) return;
 
-            await Navigation.PushModalAsync(_pageFactory.Get<JobQuestionModal, JobQuestionModalData>(new JobQuestionModalData()
+            var modal = _pageFactory.Get<JobQuestionModal, JobQuestionModalData>(new JobQuestionModalData()
             {
                 QuestionType = QuestionType.JobStop,
                 JobStartData = null,
@@ -116,7 +117,9 @@ public partial class JobStopPage : ContentPage
                     WorkOrderId = ViewModel.WorkOrderId,
                     CyrodorJobId = String.Empty
                 },
-            }));
+            });
+            await Navigation.PushModalAsync(modal);
+            await modal.Completion;
         }
         catch (Exception e)
         {
