@@ -157,9 +157,8 @@ public class UpdateJobStatusConfirmModalViewModel : INotifyPropertyChanged
             var employeeRequiresAcknowdlgement = employees.Where(i => !i.LastHeatStressAcknowledgement.HasValue || i.LastHeatStressAcknowledgement.Value.Date < today).ToList();
             
             
-            // Once this branch is entered, the method returns at the end without resuming or
-            // saving any job, even when the list ends up empty. The caller gets the crew members
-            // who must acknowledge.
+            // When someone must acknowledge, the method returns them without resuming or saving any
+            // job; when the list ends up empty, the resume goes on below.
             if (employeeRequiresAcknowdlgement.Any() && heatIndexIsHigherThanThreshold)
             {
                 if (heatIndexWarning != null)
@@ -213,7 +212,8 @@ public class UpdateJobStatusConfirmModalViewModel : INotifyPropertyChanged
                     }
                 }
 
-                return employeesRequiringAcknowledgement;
+                if (employeesRequiringAcknowledgement.Any())
+                    return employeesRequiringAcknowledgement;
             }
         }
             
@@ -329,9 +329,9 @@ public class UpdateJobStatusConfirmModalViewModel : INotifyPropertyChanged
             return new HeatIndex()
             {
                 Id = 0,
-                HeatIndexValue = maxHeat > 0 ? maxHeat : 90,
+                HeatIndexValue = maxHeat,
                 CreatedDate = DateTime.Today,
-                Threshold = heatThreshold,
+                Threshold = heatThreshold == 0 ? 90 : heatThreshold,
             };
         }
         catch (Exception e)

@@ -31,7 +31,10 @@ namespace Cyrodor.Client.Views.Modals
             var employeesRequiringAcknowledgement = await ViewModel.UpdateJobState();
             if(employeesRequiringAcknowledgement.Any())
             {
-                await Navigation.PushModalAsync(_pageFactory.Get<HeatStressAcknowledgement, HeatStressAcknowledgementData>(new HeatStressAcknowledgementData { EmployeesRequiringAcknowledgement = employeesRequiringAcknowledgement }));
+                var modal = _pageFactory.Get<HeatStressAcknowledgement, HeatStressAcknowledgementData>(new HeatStressAcknowledgementData { EmployeesRequiringAcknowledgement = employeesRequiringAcknowledgement });
+                // The resume goes on once the acknowledgements are stored: then nobody needs to acknowledge.
+                modal.SetOnAcknowledgementCompleted(() => OnYesClicked(sender, e));
+                await Navigation.PushModalAsync(modal);
                 return;
             }
 
