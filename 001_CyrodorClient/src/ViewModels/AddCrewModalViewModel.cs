@@ -112,7 +112,9 @@ public class AddCrewModalViewModel : INotifyPropertyChanged
         await using var writeContext = await _writeContext.CreateDbContextAsync();
         try
         {
-            var selectedCrew = CrewMembers.Where(i => i.IsSelected).ToList();
+            var selectedIds = CrewMembers.Where(i => i.IsSelected).Select(i => i.Id).ToList();
+            // Read again: an acknowledgement stored since the list was loaded has stamped the rows.
+            var selectedCrew = await readContext.CrewMembers.Where(i => selectedIds.Contains(i.Id)).ToListAsync();
 
             var locationData = await GetLocationData();
 

@@ -26,15 +26,23 @@ public partial class AddCrewModal : ContentPage
 		var employeesRequiringAcknowledgement = await ViewModel.GetEmployeesRequiringHeatAcknowledgement();
 		if (employeesRequiringAcknowledgement.Any())
 		{
-			await Navigation.PushModalAsync(_pageFactory.Get<HeatStressAcknowledgement, HeatStressAcknowledgementData>(new HeatStressAcknowledgementData
+			var modal = _pageFactory.Get<HeatStressAcknowledgement, HeatStressAcknowledgementData>(new HeatStressAcknowledgementData
 			{
 				EmployeesRequiringAcknowledgement = employeesRequiringAcknowledgement
-			}));
+			});
+			// The crew join the job once the acknowledgements are stored.
+			modal.SetOnAcknowledgementCompleted(() => _ = AddCrewMembers());
+			await Navigation.PushModalAsync(modal);
 
 			ViewModel.IsBusy = false;
 			return;
 		}
 
+		await AddCrewMembers();
+	}
+
+	private async Task AddCrewMembers()
+	{
 		await ViewModel.AddCrewMembers();
 		ViewModel.IsBusy = false;
 
