@@ -142,9 +142,18 @@ public class MaterialViewModel : INotifyPropertyChanged
         submissionData.JobEntries = new List<ClientJobEntry>([JobEntry]);
         submissionData.MaterialEntries = new List<ClientMaterialEntry>([MaterialEntry!]);
 
-        // The server reply must carry exactly one material entry. Otherwise this returns false
-        // before SaveChangesAsync, and the tracked changes are never written locally.
-        var postResult = await _apiJobSubmissionService.SubmitJobTransaction(submissionData);
+        // The server reply must carry exactly one material entry. Otherwise, or when the server
+        // cannot be reached, this returns false before SaveChangesAsync, and the tracked changes
+        // are never written locally.
+        ClientSubmissionEntry postResult;
+        try
+        {
+            postResult = await _apiJobSubmissionService.SubmitJobTransaction(submissionData);
+        }
+        catch (Exception)
+        {
+            return false;
+        }
         if (postResult.MaterialEntries.Count != 1)
             return false;
 
