@@ -48,6 +48,7 @@ public class StopJobTests(ServerFixture server)
             app.Phone.Command("sign SignaturePad");
             app.Phone.Command("tap " + button);
         }
+        app.Phone.Command("wait 1"); // the start outlives the handler
         app.Phone.Command("tap Manage Jobs");
         app.Phone.Command("tap list1 1 stop.png");
         app.Phone.Command("type entry1 1002");

@@ -31,7 +31,7 @@ public partial class AddCrewModal : ContentPage
 				EmployeesRequiringAcknowledgement = employeesRequiringAcknowledgement
 			});
 			// The crew join the job once the acknowledgements are stored.
-			modal.SetOnAcknowledgementCompleted(() => _ = AddCrewMembers());
+			modal.SetOnAcknowledgementCompleted(async () => await AddCrewMembers());
 			await Navigation.PushModalAsync(modal);
 
 			ViewModel.IsBusy = false;
