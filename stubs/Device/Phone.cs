@@ -141,22 +141,22 @@ public sealed class Phone
     public void Settle()
     {
         ShownBefore();
-        // The app waits for the person when an alert is open or a page it showed since its pending
-        // handlers began is on top (a handler awaiting that page's answer).
-        ui.Settle(() => alerts.Count > 0 || CurrentPage() is { } top && !shownBefore.Contains(top));
+        // The app waits for the person when an alert is open or a modal page it showed since its
+        // pending handlers began is on top (a handler awaiting that page's answer).
+        ui.Settle(() => alerts.Count > 0 || Application.Current?.Windows.FirstOrDefault()?.Navigation.ModalStack.LastOrDefault() is { } top
+            && !shownBefore.Contains(top));
         if (!quit)
         {
             Print();
         }
     }
 
-    // The window's pages when no handler is pending: those the app shows later are new to the person.
+    // The window's modal pages when no handler is pending: those the app shows later are new to the person.
     void ShownBefore()
     {
-        var window = Application.Current?.Windows.FirstOrDefault();
         if (ui.Pending == 0)
         {
-            shownBefore = window?.Page == null ? new() : window.Navigation.ModalStack.Concat(window.Page.Navigation.NavigationStack).ToList();
+            shownBefore = Application.Current?.Windows.FirstOrDefault()?.Navigation.ModalStack.ToList() ?? new();
         }
     }
 
