@@ -152,12 +152,11 @@ public sealed class Phone
     }
 
     // The window's modal pages when no handler is pending: those the app shows later are new to the person.
+    // While a handler is pending, the pages under the top one are not new either.
     void ShownBefore()
     {
-        if (ui.Pending == 0)
-        {
-            shownBefore = Application.Current?.Windows.FirstOrDefault()?.Navigation.ModalStack.ToList() ?? new();
-        }
+        var stack = Application.Current?.Windows.FirstOrDefault()?.Navigation.ModalStack.ToList() ?? new();
+        shownBefore = ui.Pending == 0 ? stack : shownBefore.Union(stack.SkipLast(1)).ToList();
     }
 
     void Do(string[] words)

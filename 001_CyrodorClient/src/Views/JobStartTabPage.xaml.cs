@@ -70,7 +70,7 @@ public partial class JobStartTabPage
                     EmployeesRequiringAcknowledgement = employeesRequiringAcknowledgement
                 });
             // The job starts once the acknowledgements are stored.
-            modal.SetOnAcknowledgementCompleted(() => _ = StartJob());
+            modal.SetOnAcknowledgementCompleted(async () => await StartJob());
             await Navigation.PushModalAsync(modal);
             return;
         }

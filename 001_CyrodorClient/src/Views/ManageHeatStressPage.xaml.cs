@@ -48,7 +48,7 @@ public partial class ManageHeatStressPage : ContentPage
 			AcknowledgementOverrideDate = result.Date
 		});
 		// Once stored, the acknowledgement shows in the results as not yet sent.
-		modal.SetOnAcknowledgementCompleted(() => _ = ViewModel.RefreshResultsAsync());
+		modal.SetOnAcknowledgementCompleted(async () => await ViewModel.RefreshResultsAsync());
 		await Navigation.PushModalAsync(modal);
 	}
 }
