@@ -80,6 +80,23 @@ public sealed class AppFixture : IDisposable
 
     public ViewModelFactory ViewModels => Services.GetRequiredService<ViewModelFactory>();
 
+    /// <summary>
+    /// Maria Santos, the phone's owner in the server's seed (location 28), to store as the logged-in worker.
+    /// </summary>
+    public static readonly ClientEmployee Maria = new() { Id = 2, Name = "Maria Santos", LocationId = 28 };
+
+    public CyrodorReadContext Read() => Services.GetRequiredService<IDbContextFactory<CyrodorReadContext>>().CreateDbContext();
+
+    /// <summary>
+    /// Stores rows in the app's database as they are.
+    /// </summary>
+    public void Store(params object[] rows)
+    {
+        using var write = Services.GetRequiredService<IDbContextFactory<CyrodorWriteContext>>().CreateDbContext();
+        write.AddRange(rows);
+        write.SaveChanges();
+    }
+
     public Window Window => Microsoft.Maui.Controls.Application.Current!.Windows[0];
 
     /// <summary>

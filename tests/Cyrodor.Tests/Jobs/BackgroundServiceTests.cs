@@ -10,6 +10,7 @@ using Cyrodor.Tests.App;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
+using static Cyrodor.Tests.App.AppFixture;
 
 namespace Cyrodor.Tests.Jobs;
 
@@ -20,8 +21,6 @@ namespace Cyrodor.Tests.Jobs;
 [Collection(ServerCollection.Name)]
 public class BackgroundServiceTests(ServerFixture server)
 {
-    static readonly ClientEmployee Maria = new() { Id = 2, Name = "Maria Santos", LocationId = 28 };
-
     static void Tick<TService>(AppFixture app, string work)
     {
         var method = typeof(TService).GetMethod(work, BindingFlags.NonPublic | BindingFlags.Static)!;
@@ -31,16 +30,6 @@ public class BackgroundServiceTests(ServerFixture server)
     static CyrodorWriteContext Write(AppFixture app) =>
         app.Services.GetRequiredService<IDbContextFactory<CyrodorWriteContext>>().CreateDbContext();
 
-    static void Store(AppFixture app, params object[] rows)
-    {
-        using var write = Write(app);
-        write.AddRange(rows);
-        write.SaveChanges();
-    }
-
-    static CyrodorReadContext Read(AppFixture app) =>
-        app.Services.GetRequiredService<IDbContextFactory<CyrodorReadContext>>().CreateDbContext();
-
     static ClientJobEntry Job(int workOrderId) =>
         ClientJobEntry.StartJob(workOrderId, JobType.Maintenance, [Maria], "7155550102", "14", null, 2, "4.2.0")[0];
 
@@ -49,12 +38,12 @@ public class BackgroundServiceTests(ServerFixture server)
     {
         using var app = AppFixture.Start(server, Maria);
         var job = Job(1001).PauseJob(null);
-        Store(app, Job(1002).StopJob(), job);
+        app.Store(Job(1002).StopJob(), job);
 
         app.Phone.Command("location 46.1 -90.1");
         Tick<CyrodorLocationTrackingService>(app, "SaveLocationTrackingData");
 
-        using var read = Read(app);
+        using var read = app.Read();
         var rows = read.LocationTrackingData.Where(i => i.Latitude == 46.1 && i.Longitude == -90.1).ToList();
         Assert.Equal(2, rows.Count);
         Assert.All(rows, i => Assert.Equal((2, 1001, job.StartTime, false), (i.EmployeeId, i.WorkOrderId, i.StartTime, i.IsSubmittedToServer)));
@@ -65,7 +54,7 @@ public class BackgroundServiceTests(ServerFixture server)
     {
         using var app = AppFixture.Start(server, Maria);
         var now = DateTime.Now;
-        Store(app, Enumerable.Range(1, 101).Select(i => new ClientLocationTracking { EmployeeId = 2, DateStamp = now.AddSeconds(-i), Latitude = 45.14, Longitude = -89.15 }).ToArray());
+        app.Store(Enumerable.Range(1, 101).Select(i => new ClientLocationTracking { EmployeeId = 2, DateStamp = now.AddSeconds(-i), Latitude = 45.14, Longitude = -89.15 }).ToArray());
 
         Tick<CyrodorLocationSubmissionService>(app, "SubmitLocationData");
         Assert.Equal(101, server.State.LocationTracking.Count);
@@ -77,17 +66,17 @@ public class BackgroundServiceTests(ServerFixture server)
         }
 
         Tick<CyrodorLocationSubmissionService>(app, "SubmitLocationData");
-        using (var read = Read(app))
+        using (var read = app.Read())
         {
             Assert.Equal(100, read.LocationTrackingData.Count());
         }
 
-        Store(app, new ClientLocationTracking { EmployeeId = 2, DateStamp = now, Latitude = 45.2, Longitude = -89.2 });
+        app.Store(new ClientLocationTracking { EmployeeId = 2, DateStamp = now, Latitude = 45.2, Longitude = -89.2 });
         ApiSettings.BaseAddress = ServerFixture.DownAddress();
         Tick<CyrodorLocationSubmissionService>(app, "SubmitLocationData");
         server.Reset();
 
-        using (var read = Read(app))
+        using (var read = app.Read())
         {
             Assert.False(read.LocationTrackingData.Single(i => i.DateStamp == now).IsSubmittedToServer);
         }
@@ -102,14 +91,14 @@ public class BackgroundServiceTests(ServerFixture server)
         var stopped = Job(1002).StopJob(true);
         var failed = Job(1002).StopJob() with { FailedToSubmit = true };
         var submitted = Job(1002).StopJob().MarkSubmitted();
-        Store(app, active, paused, stopped, failed, submitted,
+        app.Store(active, paused, stopped, failed, submitted,
             new ClientMaterialEntry { JobId = stopped.UniqueId, Quantity = 2.5, EmpId = 2, WorkId = 1002 });
 
         Tick<CyrodorJobSubmissionService>(app, "SubmitJobData");
 
         Assert.Equal(new[] { active, paused, stopped, failed }.Select(i => i.UniqueId).Order(), server.State.Jobs.Select(i => i.UniqueId).Order());
         Assert.Equal(stopped.UniqueId, Assert.Single(server.State.Materials).JobId);
-        using var read = Read(app);
+        using var read = app.Read();
         var status = read.Jobs.ToDictionary(i => i.UniqueId, i => (i.Status, i.FailedToSubmit));
         Assert.Equal((JobStatus.Active, false), status[active.UniqueId]);
         Assert.Equal((JobStatus.Paused, false), status[paused.UniqueId]);

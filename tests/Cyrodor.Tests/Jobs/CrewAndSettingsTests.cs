@@ -9,30 +9,19 @@ using Cyrodor.Tests.App;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
+using static Cyrodor.Tests.App.AppFixture;
 
 namespace Cyrodor.Tests.Jobs;
 
 [Collection(ServerCollection.Name)]
 public class CrewAndSettingsTests(ServerFixture server)
 {
-    static readonly ClientEmployee Maria = new() { Id = 2, Name = "Maria Santos", LocationId = 28 };
-
-    static CyrodorReadContext Read(AppFixture app) =>
-        app.Services.GetRequiredService<IDbContextFactory<CyrodorReadContext>>().CreateDbContext();
-
-    static void Store(AppFixture app, params object[] rows)
-    {
-        using var write = app.Services.GetRequiredService<IDbContextFactory<CyrodorWriteContext>>().CreateDbContext();
-        write.AddRange(rows);
-        write.SaveChanges();
-    }
-
     static ClientEmployee Member(int id, EmployeeState state = EmployeeState.OffJob) =>
         new() { Id = id, Name = $"Member {id}", LocationId = 28, JobState = state };
 
     static int[] Crew(AppFixture app)
     {
-        using var db = Read(app);
+        using var db = app.Read();
         return db.CrewMembers.Select(i => i.Id).OrderBy(i => i).ToArray();
     }
 
@@ -72,7 +61,7 @@ public class CrewAndSettingsTests(ServerFixture server)
     public void RemoveLocalEmployee_YesRemoves_CancelKeeps_AndTheWorkerOrAMemberOnAJobStays()
     {
         using var app = AppFixture.Start(server, Maria);
-        Store(app, Member(3), Member(4, EmployeeState.OnJob));
+        app.Store(Member(3), Member(4, EmployeeState.OnJob));
         app.Phone.Command("tap Manage Crew");
 
         app.Phone.Command("tap list1 2");
@@ -97,7 +86,7 @@ public class CrewAndSettingsTests(ServerFixture server)
     public void ManageCrewDone_UploadsTheCrewWhenOnline_AndGoesBack(bool online, int[] serverCrew)
     {
         using var app = AppFixture.Start(server, Maria);
-        Store(app, Member(3), Member(5));
+        app.Store(Member(3), Member(5));
         app.Phone.Command("tap Manage Crew");
         if (!online) app.Phone.Command("network off");
 
@@ -117,7 +106,7 @@ public class CrewAndSettingsTests(ServerFixture server)
     public void SubmitJobs_SendsStoppedPausedAndFailedEntries_AndMarksTheEndedOnesSubmitted()
     {
         using var app = AppFixture.Start(server, Maria);
-        Store(app, Job("stopped", JobStatus.Stopped, true), Job("paused", JobStatus.Paused, false),
+        app.Store(Job("stopped", JobStatus.Stopped, true), Job("paused", JobStatus.Paused, false),
             Job("failed", JobStatus.Active, true, true), Job("submitted", JobStatus.Submitted, true),
             Job("active", JobStatus.Active, false),
             new ClientMaterialEntry { JobId = "stopped", Quantity = 2 }, new ClientMaterialEntry { JobId = "active", Quantity = 1 });
@@ -129,7 +118,7 @@ public class CrewAndSettingsTests(ServerFixture server)
         Alerted(app, "SubmitJobsSuccessMessage");
         Assert.Equal(["failed", "paused", "stopped"], server.State.Jobs.Select(i => i.UniqueId).Order());
         Assert.Equal("stopped", Assert.Single(server.State.Materials).JobId);
-        using (var db = Read(app))
+        using (var db = app.Read())
         {
             var stored = db.Jobs.ToDictionary(i => i.UniqueId, i => (i.Status, i.FailedToSubmit));
             Assert.Equal((JobStatus.Submitted, false), stored["stopped"]);
@@ -152,13 +141,13 @@ public class CrewAndSettingsTests(ServerFixture server)
     public void DisplayAllCrew_IsSentAndStored_AndStartJobListsTheCrewAccordingly(bool show, int[] listed)
     {
         using var app = AppFixture.Start(server, Maria);
-        Store(app, Member(3), Member(4, EmployeeState.OnJob), new ClientUserSettings { EmployeeId = 2, DisplayAllCrew = !show });
+        app.Store(Member(3), Member(4, EmployeeState.OnJob), new ClientUserSettings { EmployeeId = 2, DisplayAllCrew = !show });
         app.Phone.Command("tap settings.svg");
 
         app.Phone.Command($"check switch1 {(show ? "on" : "off")}");
 
         Assert.Equal(show, server.State.Settings.Single(i => i.EmployeeId == 2).DisplayAllCrew);
-        using (var db = Read(app))
+        using (var db = app.Read())
         {
             Assert.Equal(show, db.UserSettings.Single().DisplayAllCrew);
         }
@@ -177,9 +166,9 @@ public class CrewAndSettingsTests(ServerFixture server)
     public void DownloadAndUploadCrew_ReplaceOneSideWithTheOther(string action, string before, string message, int[] local, int[] remote)
     {
         using var app = AppFixture.Start(server, Maria);
-        Store(app, Member(5));
+        app.Store(Member(5));
         if (before == "empty") server.State.Crews[2].Clear();
-        if (before == "unknown") Store(app, Member(99));
+        if (before == "unknown") app.Store(Member(99));
         app.Phone.Command("tap settings.svg");
         if (before == "network off") app.Phone.Command(before);
 
@@ -188,7 +177,7 @@ public class CrewAndSettingsTests(ServerFixture server)
 
         Alerted(app, message);
         Assert.Equal(local, Crew(app));
-        using (var db = Read(app))
+        using (var db = app.Read())
         {
             Assert.Equal(2, db.CrewMembers.Single(i => i.IsLoggedIn).Id);
         }

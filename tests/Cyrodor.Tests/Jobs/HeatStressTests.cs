@@ -14,6 +14,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls;
 using Xunit;
+using static Cyrodor.Tests.App.AppFixture;
 
 namespace Cyrodor.Tests.Jobs;
 
@@ -31,9 +32,6 @@ public class HeatStressTests(ServerFixture server)
         write.SaveChanges();
         return app;
     }
-
-    static CyrodorReadContext Read(AppFixture app) =>
-        app.Services.GetRequiredService<IDbContextFactory<CyrodorReadContext>>().CreateDbContext();
 
     static HeatStressAcknowledgement OpenModal(AppFixture app, params ClientEmployee[] employees)
     {
@@ -54,7 +52,7 @@ public class HeatStressTests(ServerFixture server)
     public void Acknowledgement_StoresEachWorkersPhotoAndSignature_StampsThem_AndRunsTheOpenersContinuation()
     {
         using var app = Start();
-        var dale = Read(app).CrewMembers.Single(i => i.Id == 1);
+        var dale = app.Read().CrewMembers.Single(i => i.Id == 1);
         var modal = OpenModal(app, dale, Maria);
         var continued = false;
         modal.SetOnAcknowledgementCompleted(() => continued = true);
@@ -70,7 +68,7 @@ public class HeatStressTests(ServerFixture server)
 
         Assert.True(continued);
         Assert.DoesNotContain(modal, app.Window.Navigation.ModalStack);
-        using var read = Read(app);
+        using var read = app.Read();
         var stored = read.HeatStressAcknowledgements.OrderBy(i => i.EmployeeId).ToList();
         Assert.Equal([1, 2], stored.Select(i => i.EmployeeId));
         Assert.All(stored, i =>
@@ -128,7 +126,7 @@ public class HeatStressTests(ServerFixture server)
 
         Assert.Equal(HeatStressStatus.NotNeeded, day().Status);
         Assert.Contains(server.State.HeatStressAcknowledgements, i => i.EmployeeId == 4 && i.AcknowledgementDateTime == twoDaysAgo && i.PhotoData.Length > 0);
-        Assert.Empty(Read(app).HeatStressAcknowledgements);
+        Assert.Empty(app.Read().HeatStressAcknowledgements);
         app.Phone.Command("tap Jenny Olson");
         app.Phone.Command("tap Jenny Olson");
         Assert.False(jenny().IsExpanded);
@@ -147,7 +145,7 @@ public class HeatStressTests(ServerFixture server)
 
         ApiSettings.BaseAddress = ServerFixture.DownAddress();
         app.Run(() => (Task)submit.Invoke(null, null));
-        using (var read = Read(app))
+        using (var read = app.Read())
         {
             Assert.Equal(HeatStressStatus.Unsubmitted, read.HeatStressAcknowledgements.Single().Status);
             Assert.Null(read.CrewMembers.Single(i => i.Id == 4).LastHeatStressAcknowledgement);
@@ -155,7 +153,7 @@ public class HeatStressTests(ServerFixture server)
 
         ApiSettings.BaseAddress = server.Address;
         app.Run(() => (Task)submit.Invoke(null, null));
-        using (var read = Read(app))
+        using (var read = app.Read())
         {
             Assert.Empty(read.HeatStressAcknowledgements);
             Assert.Equal(DateTime.Today, read.CrewMembers.Single(i => i.Id == 4).LastHeatStressAcknowledgement?.Date);

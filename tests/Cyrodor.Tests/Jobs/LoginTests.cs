@@ -15,17 +15,13 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls;
 using Xunit;
+using static Cyrodor.Tests.App.AppFixture;
 
 namespace Cyrodor.Tests.Jobs;
 
 [Collection(ServerCollection.Name)]
 public class LoginTests(ServerFixture server)
 {
-    static readonly ClientEmployee Maria = new() { Id = 2, Name = "Maria Santos", LocationId = 28 };
-
-    static CyrodorReadContext Read(AppFixture app) =>
-        app.Services.GetRequiredService<IDbContextFactory<CyrodorReadContext>>().CreateDbContext();
-
     static Type[] Stack(AppFixture app) => app.Window.Page!.Navigation.NavigationStack.Select(i => i.GetType()).ToArray();
 
     [Fact]
@@ -37,7 +33,7 @@ public class LoginTests(ServerFixture server)
         app.Phone.Command("tap Log In");
 
         Assert.Equal([typeof(MainPage)], Stack(app));
-        using var db = Read(app);
+        using var db = app.Read();
         Assert.Equal(2, db.CrewMembers.Single(i => i.IsLoggedIn).Id);
         Assert.Equal([1, 2, 3, 4], db.CrewMembers.Select(i => i.Id).OrderBy(i => i));
         Assert.Equal([28, 31], db.SecurityLocations.Select(i => i.Id).OrderBy(i => i));
@@ -60,7 +56,7 @@ public class LoginTests(ServerFixture server)
         app.Phone.Command("tap Log In");
 
         Assert.Equal([typeof(MainPage)], Stack(app));
-        using var db = Read(app);
+        using var db = app.Read();
         Assert.Equal(2, db.CrewMembers.Single(i => i.IsLoggedIn).Id);
         Assert.Equal("Galaxy Tab A8 Tablet - ID: 4f2a9c81d3e7b650", app.Services.GetRequiredService<ITelemetryData>().PhoneNumber);
     }
@@ -85,7 +81,7 @@ public class LoginTests(ServerFixture server)
         var employee = app.Run(() => vm.Login());
 
         Assert.Equal(state, employee?.VerificationState);
-        using var db = Read(app);
+        using var db = app.Read();
         Assert.Equal(loggedIn ? new[] { id } : [], db.CrewMembers.Where(i => i.IsLoggedIn).Select(i => i.Id));
         Assert.Equal(loggedIn ? 1 : 0, services.Count);
         Assert.Equal(loggedIn, server.State.Settings.Any(i => i.EmployeeId == 1));
@@ -120,7 +116,7 @@ public class LoginTests(ServerFixture server)
         app.Phone.Command("answer yes");
 
         Assert.Equal([typeof(MainPage), typeof(LoginPage)], Stack(app).Distinct());
-        using var db = Read(app);
+        using var db = app.Read();
         var maria = db.CrewMembers.Single(i => i.Id == 2);
         Assert.False(maria.IsLoggedIn);
         Assert.NotNull(maria.LoggedOutTime);
@@ -145,7 +141,7 @@ public class LoginTests(ServerFixture server)
         app.Run(() => (Task)check.Invoke(null, null)!);
         app.Phone.Settle();
 
-        using var db = Read(app);
+        using var db = app.Read();
         Assert.Equal(!loggedOut, db.CrewMembers.Single(i => i.Id == 2).IsLoggedIn);
         Assert.Equal([typeof(MainPage), loggedOut ? typeof(LoginPage) : typeof(SettingsPage)], Stack(app).Distinct());
     }

@@ -7,21 +7,13 @@ using Cyrodor.Tests.App;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
+using static Cyrodor.Tests.App.AppFixture;
 
 namespace Cyrodor.Tests.Jobs;
 
 [Collection(ServerCollection.Name)]
 public class MainPageTests(ServerFixture server)
 {
-    static readonly ClientEmployee Maria = new() { Id = 2, Name = "Maria Santos", LocationId = 28 };
-
-    static void Store(AppFixture app, params object[] rows)
-    {
-        using var write = app.Services.GetRequiredService<IDbContextFactory<CyrodorWriteContext>>().CreateDbContext();
-        write.AddRange(rows);
-        write.SaveChanges();
-    }
-
     static ClientJobEntry Job(int workOrderId, JobStatus status, DateTime start, bool failed = false) =>
         new() { WorkOrderId = workOrderId, EmployeeId = 2, Status = status, StartTime = start, FailedToSubmit = failed };
 
@@ -30,7 +22,7 @@ public class MainPageTests(ServerFixture server)
     {
         using var app = AppFixture.Start(server, Maria);
         var now = DateTime.Now;
-        Store(app, Job(1001, JobStatus.Active, now), Job(1001, JobStatus.Paused, now), Job(1002, JobStatus.Paused, now),
+        app.Store(Job(1001, JobStatus.Active, now), Job(1001, JobStatus.Paused, now), Job(1002, JobStatus.Paused, now),
             Job(1003, JobStatus.Stopped, now), Job(1004, JobStatus.Submitted, now, failed: true), Job(1005, JobStatus.Submitted, now),
             Job(1006, JobStatus.Active, now, failed: true));
 
@@ -105,7 +97,7 @@ public class MainPageTests(ServerFixture server)
     {
         using var app = AppFixture.Start(server, Maria);
         var today = DateTime.Today;
-        Store(app, Job(1, JobStatus.Stopped, today.AddDays(-6).AddMinutes(30)), Job(2, JobStatus.Active, today.AddHours(1)),
+        app.Store(Job(1, JobStatus.Stopped, today.AddDays(-6).AddMinutes(30)), Job(2, JobStatus.Active, today.AddHours(1)),
             Job(3, JobStatus.Submitted, today.AddDays(-7).AddHours(23)), Job(4, JobStatus.Unknown, today), Job(5, JobStatus.Paused, today.AddDays(-2)));
 
         app.Phone.Command("tap View Time Report");

@@ -12,14 +12,13 @@ using Cyrodor.Tests.App;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
+using static Cyrodor.Tests.App.AppFixture;
 
 namespace Cyrodor.Tests.Jobs;
 
 [Collection(ServerCollection.Name)]
 public class ManageJobTests(ServerFixture server)
-{
-    static readonly ClientEmployee Maria = new() { Id = 2, Name = "Maria Santos", LocationId = 28 };
-    static readonly string[] Names = ["", "Dale Kowalski", "Maria Santos", "Tom Becker", "Jenny Olson"];
+{    static readonly string[] Names = ["", "Dale Kowalski", "Maria Santos", "Tom Becker", "Jenny Olson"];
 
     static List<T> Rows<T>(AppFixture app, Func<CyrodorReadContext, IQueryable<T>> query)
     {

@@ -13,29 +13,18 @@ using Cyrodor.Tests.App;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
+using static Cyrodor.Tests.App.AppFixture;
 
 namespace Cyrodor.Tests.Jobs;
 
 [Collection(ServerCollection.Name)]
 public class StartJobTests(ServerFixture server)
 {
-    static readonly ClientEmployee Maria = new() { Id = 2, Name = "Maria Santos", LocationId = 28 };
-
-    static CyrodorReadContext Read(AppFixture app) =>
-        app.Services.GetRequiredService<IDbContextFactory<CyrodorReadContext>>().CreateDbContext();
-
-    static void Store(AppFixture app, params object[] rows)
-    {
-        using var write = app.Services.GetRequiredService<IDbContextFactory<CyrodorWriteContext>>().CreateDbContext();
-        write.AddRange(rows);
-        write.SaveChanges();
-    }
-
     // Maria logged in, with her security locations (Antigo selected), on the Start Job page's Dispatch tab, refreshed.
     AppFixture OnDispatch()
     {
         var app = AppFixture.Start(server, Maria);
-        Store(app, new SecurityLocation { Id = 28, Name = "Antigo WI", EmployeeId = 2, IsSelected = true },
+        app.Store(new SecurityLocation { Id = 28, Name = "Antigo WI", EmployeeId = 2, IsSelected = true },
             new SecurityLocation { Id = 31, Name = "Wausau WI", EmployeeId = 2 });
         app.Phone.Command("tap Start Job");
         app.Phone.Command("tap Dispatch");
@@ -47,7 +36,7 @@ public class StartJobTests(ServerFixture server)
     public void StartJob_AcknowledgesTheCrew_ThenStoresAndSendsTheJob()
     {
         using var app = AppFixture.Start(server, Maria);
-        Store(app, new ClientEmployee { Id = 1, Name = "Dale Kowalski", LocationId = 28 }, new ClientEmployee { Id = 3, Name = "Tom Becker", LocationId = 28 });
+        app.Store(new ClientEmployee { Id = 1, Name = "Dale Kowalski", LocationId = 28 }, new ClientEmployee { Id = 3, Name = "Tom Becker", LocationId = 28 });
         app.Phone.Command("tap Start Job");
         app.Phone.Command("pick picker1 Maintenance");
         app.Phone.Command("type entry1 1001");
@@ -63,7 +52,7 @@ public class StartJobTests(ServerFixture server)
         }
 
         Assert.Contains("1001", Assert.IsType<MainPage>(app.Page).ViewModel!.ActiveJobIds);
-        using var read = Read(app);
+        using var read = app.Read();
         var jobs = read.Jobs.OrderBy(i => i.EmployeeId).ToList();
         Assert.Equal([1, 2], jobs.Select(i => i.EmployeeId));
         Assert.All(jobs, i => Assert.Equal((1001, JobType.Maintenance, JobStatus.Active, 45.1403, -89.1523), (i.WorkOrderId, i.Type, i.Status, i.StartLatitude, i.StartLongitude)));
@@ -81,7 +70,7 @@ public class StartJobTests(ServerFixture server)
     public void StartJob_WithoutAJobTypeItKnows_AWorkOrderOrCrew_FailsBeforeAnyQuestion(string? jobType, string? workOrder, bool crew)
     {
         using var app = AppFixture.Start(server, Maria);
-        Store(app, new CyrodorJobQuestion { MmsQuestionId = 101, Question = "Safe?", LocationId = 28, IsJobStart = true, AnswerValueType = "Boolean" });
+        app.Store(new CyrodorJobQuestion { MmsQuestionId = 101, Question = "Safe?", LocationId = 28, IsJobStart = true, AnswerValueType = "Boolean" });
         app.Phone.Command("tap Start Job");
         var page = Assert.IsType<JobStartTabPage>(app.Page);
         page.ViewModel.SelectedJobTypeString = jobType;
@@ -92,7 +81,7 @@ public class StartJobTests(ServerFixture server)
 
         Assert.Equal(TranslateHelper.Translate("StartJobFailTitle"), Assert.Single(app.Phone.Alerts).Title);
         Assert.Same(page, app.Page);
-        using var read = Read(app);
+        using var read = app.Read();
         Assert.Empty(read.Jobs);
         Assert.Empty(server.State.Jobs);
         Assert.Equal(EmployeeState.OffJob, read.CrewMembers.Single().JobState);
@@ -131,7 +120,7 @@ public class StartJobTests(ServerFixture server)
 
         Assert.True(modal.Completion.IsCompletedSuccessfully);
         Assert.Empty(app.Window.Navigation.ModalStack);
-        Assert.Equal([(1, "Yes"), (3, "Shovel")], Read(app).CyrodorJobAnswers.AsEnumerable().Select(i => (i.QuestionId, i.Answer)));
+        Assert.Equal([(1, "Yes"), (3, "Shovel")], app.Read().CyrodorJobAnswers.AsEnumerable().Select(i => (i.QuestionId, i.Answer)));
         Assert.Equal([(1, "Yes", 2), (3, "Shovel", 2)], server.State.JobAnswers.Select(i => (i.QuestionId, i.Answer, i.EmployeeId)));
     }
 
@@ -165,7 +154,7 @@ public class StartJobTests(ServerFixture server)
         app.Phone.Command("tap list1 1 plus.svg");
         Assert.Equal([("toast", "Added to queue"), ("toast", "Added to queue"), ("toast", "Removed from queue"), ("toast", "Added to queue")],
             app.Shown.Where(i => i.Kind == "toast"));
-        Assert.Equal([1001, 1002], Read(app).QueuedWorkOrders.Select(i => i.WorkOrderId).OrderBy(i => i));
+        Assert.Equal([1001, 1002], app.Read().QueuedWorkOrders.Select(i => i.WorkOrderId).OrderBy(i => i));
 
         app.Phone.Command("back");
         app.Phone.Command("tap settings.svg");
@@ -173,13 +162,13 @@ public class StartJobTests(ServerFixture server)
         var queue = Assert.IsType<QueuedWorkOrdersModal>(app.Page);
         app.Phone.Command("tap list1 1 check.svg");
         var left = queue.ViewModel.WorkOrders.Single().WorkOrderId;
-        Assert.Equal([left], Read(app).QueuedWorkOrders.Select(i => i.WorkOrderId));
+        Assert.Equal([left], app.Read().QueuedWorkOrders.Select(i => i.WorkOrderId));
         app.Phone.Command("tap list1 1");
         Assert.Equal(left, Assert.IsType<JobStartTabPage>(app.Page).ViewModel.WorkOrderId);
         app.Phone.Command("back");
         app.Phone.Command("tap Clear Queue");
         Assert.Empty(queue.ViewModel.WorkOrders);
-        Assert.Empty(Read(app).QueuedWorkOrders);
+        Assert.Empty(app.Read().QueuedWorkOrders);
         app.Phone.Command("tap Done");
         Assert.IsType<MainPage>(app.Page);
     }

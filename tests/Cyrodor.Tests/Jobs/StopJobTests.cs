@@ -13,17 +13,13 @@ using Cyrodor.Tests.App;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
+using static Cyrodor.Tests.App.AppFixture;
 
 namespace Cyrodor.Tests.Jobs;
 
 [Collection(ServerCollection.Name)]
 public class StopJobTests(ServerFixture server)
 {
-    static readonly ClientEmployee Maria = new() { Id = 2, Name = "Maria Santos", LocationId = 28 };
-
-    static CyrodorReadContext Read(AppFixture app) =>
-        app.Services.GetRequiredService<IDbContextFactory<CyrodorReadContext>>().CreateDbContext();
-
     [Fact]
     public void Stop_WaitsForTheQuestions_ThenStopsSendsAndSubmitsTheJobUnderItsNewOrder_AndOpensTheQueue()
     {
@@ -56,13 +52,13 @@ public class StopJobTests(ServerFixture server)
         var stopping = DateTime.Now;
         app.Phone.Command("tap End Job");
         Assert.IsType<JobQuestionModal>(app.Page);
-        Assert.All(Read(app).Jobs.ToList(), i => Assert.Equal(JobStatus.Active, i.Status));
+        Assert.All(app.Read().Jobs.ToList(), i => Assert.Equal(JobStatus.Active, i.Status));
         app.Phone.Command("type entry1 6");
         app.Phone.Command("tap Submit");
 
         Assert.IsType<QueuedWorkOrdersModal>(app.Page);
         Assert.Contains(("toast", TranslateHelper.Translate("JobStopSuccess")), app.Shown);
-        using var read = Read(app);
+        using var read = app.Read();
         Assert.Equal([1003], read.QueuedWorkOrders.Select(i => i.WorkOrderId));
         var jobs = read.Jobs.OrderBy(i => i.EmployeeId).ToList();
         Assert.All(jobs, i => Assert.Equal((1002, JobStatus.Submitted, true, true), (i.WorkOrderId, i.Status, i.IsComplete, i.EndTime >= stopping)));
@@ -91,7 +87,7 @@ public class StopJobTests(ServerFixture server)
         Assert.Equal(TranslateHelper.Translate(alert), Assert.Single(app.Phone.Alerts).Title);
         app.Phone.Command("answer ok");
         Assert.IsType<JobStopPage>(app.Page);
-        using var read = Read(app);
+        using var read = app.Read();
         Assert.All(read.Jobs.ToList(), i => Assert.Equal(JobStatus.Active, i.Status));
         Assert.All(read.CrewMembers.Where(i => i.Id < 3).ToList(), i => Assert.Equal(EmployeeState.OnJob, i.JobState));
         Assert.Empty(server.State.Jobs);
