@@ -18,11 +18,12 @@ namespace Cyrodor.Tests.Jobs;
 
 [Collection(ServerCollection.Name)]
 public class ManageJobTests(ServerFixture server)
-{    static readonly string[] Names = ["", "Dale Kowalski", "Maria Santos", "Tom Becker", "Jenny Olson"];
+{
+    static readonly string[] Names = ["", "Dale Kowalski", "Maria Santos", "Tom Becker", "Jenny Olson"];
 
     static List<T> Rows<T>(AppFixture app, Func<CyrodorReadContext, IQueryable<T>> query)
     {
-        using var read = app.Services.GetRequiredService<IDbContextFactory<CyrodorReadContext>>().CreateDbContext();
+        using var read = app.Read();
         return query(read).ToList();
     }
 
