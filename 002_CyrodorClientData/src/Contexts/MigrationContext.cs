@@ -34,6 +34,11 @@ namespace Cyrodor.Client.Data.Contexts
             modelBuilder.ApplyConfiguration(new WorkOrderStatusItemConfiguration());
             modelBuilder.ApplyConfiguration(new VersionConfiguration());
             modelBuilder.ApplyConfiguration(new CyrodorPushNotificationConfiguration());
+            modelBuilder.ApplyConfiguration(new HeatIndexConfiguration());
+            modelBuilder.ApplyConfiguration(new HeatStressAcknowledgementConfiguration());
+            modelBuilder.ApplyConfiguration(new DispatchWorkOrderConfiguration());
+            modelBuilder.ApplyConfiguration(new QueuedWorkOrderConfiguration());
+            modelBuilder.ApplyConfiguration(new HeatStressTrackingConfiguration());
         }
     }
 }

@@ -2,7 +2,9 @@ using Cyrodor.Client.Data.Contexts;
 using Cyrodor.Client.Data.Dtos;
 using Cyrodor.Client.Data.Enums;
 using Cyrodor.Client.Data.Models;
+using Cyrodor.Client.Data.Models.Weather;
 using Cyrodor.Domain.Enums;
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Xunit;
 
@@ -39,5 +41,26 @@ public class ContextTests
         {
             File.Delete(file);
         }
+    }
+
+    [Fact]
+    public void MigrationContext_ModelsEveryTableOfTheAppsContexts()
+    {
+        using var connection = new SqliteConnection("Data Source=:memory:");
+        connection.Open();
+        using var migration = new MigrationContext(new DbContextOptionsBuilder<MigrationContext>().UseSqlite(connection).Options);
+        using var read = new CyrodorReadContext(new DbContextOptionsBuilder<CyrodorReadContext>().UseSqlite(connection).Options);
+
+        Assert.Equal(read.Model.GetEntityTypes().Select(i => i.GetTableName()).Order(), migration.Model.GetEntityTypes().Select(i => i.GetTableName()).Order());
+    }
+
+    [Theory]
+    [InlineData(85, 90, 101.78)] // humid: the adjustment is added
+    [InlineData(100, 10, 94.12)] // dry: the adjustment is subtracted
+    public void OpenWeatherHeatIndex_AdjustsForHumidityAsTheWeatherServiceDoes(decimal temperature, int humidity, double expected)
+    {
+        var weather = new OpenWeatherData { Main = new(), Wind = new() };
+
+        Assert.Equal(expected, (double)weather.GetHeatIndex(temperature, humidity, 5), 2);
     }
 }

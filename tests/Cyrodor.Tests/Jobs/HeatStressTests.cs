@@ -94,6 +94,7 @@ public class HeatStressTests(ServerFixture server)
         {
             app.Phone.Command("pick LanguagePicker " + language);
             Assert.Equal(label, text.Text);
+            Assert.Matches("105|၁၀၅", text.Text); // every language names the same fitness range
         }
         app.Phone.Command("tap Done");
 

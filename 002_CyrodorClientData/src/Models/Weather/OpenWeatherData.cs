@@ -43,12 +43,12 @@ public class OpenWeatherData
         if (humidity < 13 && temp >= 80.0M && temp <= 112)
         {
             var adjustment = ((13.0 - humidity) / 4.0) * Math.Sqrt((double)((17 - Math.Abs(temp - 95)) / 17));
-            heatIndex += (decimal)adjustment;
+            heatIndex -= (decimal)adjustment;
         }
         else if (humidity > 85 && temp >= 80.0M && temp <= 87)
         {
             var adjustment = ((humidity - 85) / 10.0M) * ((87.0M - temp) / 5.0M);
-            heatIndex -= adjustment;
+            heatIndex += adjustment;
         }
 
 
