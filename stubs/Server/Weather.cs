@@ -15,15 +15,18 @@ public static class Weather
                 ? Results.Ok(new { properties = new { gridId = grid.GridId, gridX = grid.X(longitude), gridY = grid.Y(latitude) } })
                 : Results.NotFound());
 
-        // The hours are today's date on the UTC clock ("...+00:00/PT1H"), as NOAA writes them; the
-        // app keeps the values whose written date is its own today.
+        // The hours are the local day's, written on the UTC clock ("...+00:00/PT1H") as NOAA writes
+        // them; the app keeps the values whose local date is its own today.
         weather.MapGet("/gridpoints/{gridId}/{x},{y}", (string gridId, int x, int y, ServerState s) =>
         {
             var grid = s.Seed.WeatherGrids.FirstOrDefault(i => i.GridId == gridId);
             if (grid is null || x < 0 || y < 0 || x > grid.X(grid.East) || y > grid.Y(grid.North))
                 return Results.NotFound();
-            var today = DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-            var values = grid.HeatIndex.Select((value, hour) => new { validTime = $"{today}T{hour:00}:00:00+00:00/PT1H", value });
+            var values = grid.HeatIndex.Select((value, hour) => new
+            {
+                validTime = DateTime.Today.AddHours(hour).ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "+00:00/PT1H",
+                value
+            });
             return Results.Ok(new
             {
                 properties = new { gridId, gridX = x.ToString(), gridY = y.ToString(), heatIndex = new { uom = "wmoUnit:degC", values } }

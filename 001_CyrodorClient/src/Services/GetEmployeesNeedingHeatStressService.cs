@@ -148,5 +148,5 @@ public class GetEmployeesNeedingHeatStressService(IDbContextFactory<CyrodorWrite
         }
 
         private DateTime ParseNoaaDate(string jsonDate) 
-            => DateTimeOffset.Parse(jsonDate.Split('/')[0], null, DateTimeStyles.RoundtripKind).DateTime;
+            => DateTimeOffset.Parse(jsonDate.Split('/')[0], null, DateTimeStyles.RoundtripKind).LocalDateTime;
 }

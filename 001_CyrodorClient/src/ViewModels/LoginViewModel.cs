@@ -592,9 +592,8 @@ namespace Cyrodor.Client.ViewModels
 
                 weather?.Properties.HeatIndex.Values.ForEach(i =>
                 {
-                    // An entry counts only when the date in its timestamp matches the device's
-                    // local date. DateTimeOffset.DateTime keeps the timestamp's own clock time and
-                    // does not convert it.
+                    // An entry counts only when its time, converted to the device's local time,
+                    // falls on the device's local date.
                     var date = ParseNoaaDate(i?.ValidTime ?? string.Empty).Date;
                     var dateToday = DateTime.Today.Date;
 
@@ -735,7 +734,7 @@ namespace Cyrodor.Client.ViewModels
             // kept. An empty string throws FormatException, which ends the weather step for all
             // entries.
             var onlyDateArray = jsonDate.Split('/')[0];
-            return DateTimeOffset.Parse(onlyDateArray, null, System.Globalization.DateTimeStyles.RoundtripKind).DateTime;
+            return DateTimeOffset.Parse(onlyDateArray, null, System.Globalization.DateTimeStyles.RoundtripKind).LocalDateTime;
         }
         
         private async Task GetDeviceInfoAsync()

@@ -352,7 +352,7 @@ public class UpdateJobStatusConfirmModalViewModel : INotifyPropertyChanged
     {
         // Converts this -> to this (2025-04-03T07:00:00-05:00/PT1H) -> 2025-04-03T07:00:00-05:00
         var dateString = jsonDate.Split('/')[0];
-        // DateTime keeps the wall-clock time in the reading's own offset and drops that offset.
-        return DateTimeOffset.Parse(dateString, null, DateTimeStyles.RoundtripKind).DateTime;
+        // The reading's time is converted from its own offset to the device's local time.
+        return DateTimeOffset.Parse(dateString, null, DateTimeStyles.RoundtripKind).LocalDateTime;
     }
 }

@@ -4,6 +4,7 @@ using Cyrodor.Client.Data.Contexts;
 using Cyrodor.Client.Data.Dtos;
 using Cyrodor.Client.Data.Models;
 using Cyrodor.Client.Platforms.Android.Services;
+using Cyrodor.Client.Services;
 using Cyrodor.Client.Views;
 using Cyrodor.Client.Views.Modals;
 using Cyrodor.Domain.Enums;
@@ -78,6 +79,35 @@ public class HeatStressTests(ServerFixture server)
             Assert.Equal([0xFF, 0xD8], i.SignatureData[..2]);
         });
         Assert.All(read.CrewMembers.Where(i => i.Id <= 2), i => Assert.Equal(DateTime.Today, i.LastHeatStressAcknowledgement?.Date));
+    }
+
+    [Fact]
+    public void HeatIndex_OfTheDevicesLocalDay_IsReadAtLoginAndAtTheHeatCheck_InAZoneBehindUtc()
+    {
+        var zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Pacific/Honolulu"); // the afternoon's hours fall on the next UTC day
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            using var app = AppFixture.Start(server);
+            app.Phone.Command("type entry1 2");
+            app.Phone.Command("tap Log In");
+            Assert.Equal(93.56m, app.Read().HeatIndexData.Single().HeatIndexValue); // 34.2 C at 15:00
+
+            using (var write = app.Services.GetRequiredService<IDbContextFactory<CyrodorWriteContext>>().CreateDbContext())
+            {
+                write.RemoveRange(write.Set<HeatIndex>());
+                write.SaveChanges();
+            }
+            var crew = app.Read().CrewMembers.Where(i => i.Id == 2).AsEnumerable().Select(i => i with { IsSelected = true }).ToList();
+            app.Run(() => app.Services.GetRequiredService<GetEmployeesNeedingHeatStressService>().GetEmployeesRequiringHeatAcknowledgement(crew));
+            Assert.Equal(93.56m, app.Read().HeatIndexData.Single().HeatIndexValue);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
     }
 
     [Fact]
