@@ -177,10 +177,12 @@ public class JobQuestionModalViewModel : INotifyPropertyChanged
 
     /// <summary>
     /// Saves the answers locally first, then sends them to the server. Any exception is written to
-    /// the console and not rethrown.
+    /// the console and not rethrown; the result tells whether the answers were stored, so a failed
+    /// send after the local save still counts, as it does for the job entries.
     /// </summary>
-    public async Task SubmitAnswers()
+    public async Task<bool> SubmitAnswers()
     {
+        var stored = false;
         try
         {
             await using CyrodorReadContext readCtx = await _readContext.CreateDbContextAsync();
@@ -201,6 +203,7 @@ public class JobQuestionModalViewModel : INotifyPropertyChanged
             
             writeCtx.AddRange(updatedAnswers);  
             await writeCtx.SaveChangesAsync();
+            stored = true;
 
             await _apiLocationBasedConfigService.SubmitAnswers(updatedAnswers);
         }
@@ -208,6 +211,8 @@ public class JobQuestionModalViewModel : INotifyPropertyChanged
         {
             Console.WriteLine(e.ToString());
         }
+
+        return stored;
     }
 
 
@@ -240,89 +245,70 @@ public class JobQuestionModalViewModel : INotifyPropertyChanged
     }
 
     /// <summary>
-    /// Inserts the follow-up chain for one answer into the live question list. Each inserted
-    /// question becomes the next base, so the loop stops only when a question has neither a
-    /// follow-up matching the answer nor one with an empty condition.
+    /// Inserts the follow-up for one answer into the live question list: the one whose condition
+    /// matches the answer, else one with an empty condition.
     /// </summary>
     private void ProcessFollowupQuestions(CyrodorJobAnswer? answer, int insertIndex, CyrodorJobQuestion? baseQuestion)
     {
-        while (true)
+        List<string> answerStrings = new();
+        // Yes/True and No/False count as the same answer, so a follow-up conditioned on either
+        // spelling matches. Any other answer leaves the list empty, and only an unconditioned
+        // follow-up can then match.
+        if (baseQuestion.AnswerValueType?.Equals("Boolean", StringComparison.OrdinalIgnoreCase) == true)
         {
-            List<string> answerStrings = new();
-            // Yes/True and No/False count as the same answer, so a follow-up conditioned on either
-            // spelling matches. Any other answer leaves the list empty, and only an unconditioned
-            // follow-up can then match.
-            if (baseQuestion.AnswerValueType?.Equals("Boolean", StringComparison.OrdinalIgnoreCase) == true)
+            switch (answer?.Answer)
             {
-                switch (answer?.Answer)
-                {
-                    case "Yes":
-                    case "True":
-                        answerStrings.Add("Yes");
-                        answerStrings.Add("True");
-                        break;
-                    case "No":
-                    case "False":
-                        answerStrings.Add("No");
-                        answerStrings.Add("False");
-                        break;
-                }
+                case "Yes":
+                case "True":
+                    answerStrings.Add("Yes");
+                    answerStrings.Add("True");
+                    break;
+                case "No":
+                case "False":
+                    answerStrings.Add("No");
+                    answerStrings.Add("False");
+                    break;
             }
-            else
-            {
-                answerStrings.Add(answer.Answer);
-            }
-
-            // A follow-up whose condition matches any of the answer strings, ignoring case, wins.
-            // Otherwise the first follow-up with an empty condition is used as the default.
-            CyrodorJobQuestion? followupQuestion = baseQuestion.FollowupQuestions
-                .FirstOrDefault(fq => 
-                    answerStrings.Any(ans => ans.Equals(fq.QuestionCondition, StringComparison.OrdinalIgnoreCase))) 
-                ?? baseQuestion.FollowupQuestions.FirstOrDefault(i => string.IsNullOrEmpty(i.QuestionCondition));
-
-            // No follow-up means the chain ends and the list is left as it is.
-            if (followupQuestion == null)
-                return;
-
-            // Take only the properties you want
-            CyrodorJobQuestion qToInsert = new CyrodorJobQuestion
-            {
-                Id = followupQuestion.Id,
-                MmsQuestionId = followupQuestion.MmsQuestionId,
-                Question = followupQuestion.Question,
-                ParentQuestionId = baseQuestion.MmsQuestionId,  // Use baseQuestion's id as the parent identifier
-                LocationId = baseQuestion.LocationId,
-                IsJobStart = baseQuestion.IsJobStart,
-                IsJobEnd = baseQuestion.IsJobEnd,
-                IsRequired = baseQuestion.IsRequired,
-                IsActive = baseQuestion.IsActive,
-                AnswerValueType = followupQuestion.AnswerValueType,
-                DropdownAnswerOptions = followupQuestion.DropdownAnswerOptions,
-                FollowupQuestions = followupQuestion.FollowupQuestions
-            };
-
-            // The list is chosen by the base question's IsJobStart flag, not by IsStartQuestion.
-            List<CyrodorJobQuestion> queue = baseQuestion.IsJobStart ? QuestionData.JobStartData.JobStartQuestions : QuestionData.JobStopData.JobStopQuestions;
-
-            // Each follow-up goes directly after its base, so a chain A → B → C ends up in that
-            // order right after the current question.
-            insertIndex++;
-            queue.Insert(insertIndex, qToInsert);
-
-            // Create a new CyrodorJobAnswer using the prompt's required properties
-            // and the desired values from your context.
-            answer = new CyrodorJobAnswer
-            {
-                CyrodorJobId = answer.CyrodorJobId,
-                EmployeeId = answer.EmployeeId,
-                AnswerDateTime = answer.AnswerDateTime,
-                QuestionId = qToInsert.MmsQuestionId,
-                Answer = answer.Answer
-            };
-
-            // 3. Set our “base question” to this new followup question.
-            //    On the next iteration we'll see if this question spawns more followups.
-            baseQuestion = qToInsert;
         }
+        else
+        {
+            answerStrings.Add(answer.Answer);
+        }
+
+        // A follow-up whose condition matches any of the answer strings, ignoring case, wins.
+        // Otherwise the first follow-up with an empty condition is used as the default.
+        CyrodorJobQuestion? followupQuestion = baseQuestion.FollowupQuestions
+            .FirstOrDefault(fq => 
+                answerStrings.Any(ans => ans.Equals(fq.QuestionCondition, StringComparison.OrdinalIgnoreCase))) 
+            ?? baseQuestion.FollowupQuestions.FirstOrDefault(i => string.IsNullOrEmpty(i.QuestionCondition));
+
+        // No follow-up means the list is left as it is.
+        if (followupQuestion == null)
+            return;
+
+        // Take only the properties you want
+        CyrodorJobQuestion qToInsert = new CyrodorJobQuestion
+        {
+            Id = followupQuestion.Id,
+            MmsQuestionId = followupQuestion.MmsQuestionId,
+            Question = followupQuestion.Question,
+            ParentQuestionId = baseQuestion.MmsQuestionId,  // Use baseQuestion's id as the parent identifier
+            LocationId = baseQuestion.LocationId,
+            IsJobStart = baseQuestion.IsJobStart,
+            IsJobEnd = baseQuestion.IsJobEnd,
+            IsRequired = baseQuestion.IsRequired,
+            IsActive = baseQuestion.IsActive,
+            AnswerValueType = followupQuestion.AnswerValueType,
+            DropdownAnswerOptions = followupQuestion.DropdownAnswerOptions,
+            FollowupQuestions = followupQuestion.FollowupQuestions
+        };
+
+        // The list is chosen by the base question's IsJobStart flag, not by IsStartQuestion.
+        List<CyrodorJobQuestion> queue = baseQuestion.IsJobStart ? QuestionData.JobStartData.JobStartQuestions : QuestionData.JobStopData.JobStopQuestions;
+
+        // The follow-up goes directly after its base. Its own follow-ups are chosen when it is
+        // answered, since every answered question comes through here.
+        insertIndex++;
+        queue.Insert(insertIndex, qToInsert);
     }
 }

@@ -60,7 +60,13 @@ public partial class JobStartTabPage
             return;
         }
 
-        await HandleJobStartQuestions();
+        // Without stored answers to its questions the job does not start.
+        if (!await HandleJobStartQuestions())
+        {
+            await DisplayAlert(TranslateHelper.Translate("StartJobFailTitle"), TranslateHelper.Translate("StartJobFailMessage"), TranslateHelper.Translate("InfoMessageOkay"));
+            return;
+        }
+
         var employeesRequiringAcknowledgement = await ViewModel.GetEmployeesRequiringHeatAcknowledgement();
         if (employeesRequiringAcknowledgement.Any())
         {

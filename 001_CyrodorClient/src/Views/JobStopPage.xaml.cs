@@ -62,7 +62,14 @@ public partial class JobStopPage : ContentPage
             return;
         }
         
-        await HandleJobStopQuestions();
+        // Without stored answers to its questions the job is not ended.
+        if (!await HandleJobStopQuestions())
+        {
+            await DisplayAlert(TranslateHelper.Translate("ProcessingErrorTitle"),
+                TranslateHelper.Translate("ProcessingErrorMessage"),
+                TranslateHelper.Translate("InfoMessageOkay"));
+            return;
+        }
         
         ViewModel.IsBusy = true;
 
@@ -97,11 +104,11 @@ public partial class JobStopPage : ContentPage
         await Navigation.PopAsync();
     }
 
-    private async Task HandleJobStopQuestions()
+    private async Task<bool> HandleJobStopQuestions()
     {
         try
         {
-            if (!ViewModel!.JobStopQuestions.Any()) return;
+            if (!ViewModel!.JobStopQuestions.Any()) return true;
 
             var modal = _pageFactory.Get<JobQuestionModal, JobQuestionModalData>(new JobQuestionModalData()
             {
@@ -119,11 +126,12 @@ public partial class JobStopPage : ContentPage
                 },
             });
             await Navigation.PushModalAsync(modal);
-            await modal.Completion;
+            return await modal.Completion;
         }
         catch (Exception e)
         {
             Console.WriteLine(e.Message);
+            return false;
         }
     }
 }

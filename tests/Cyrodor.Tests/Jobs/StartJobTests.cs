@@ -87,6 +87,18 @@ public class StartJobTests(ServerFixture server)
         Assert.Equal(EmployeeState.OffJob, read.CrewMembers.Single().JobState);
     }
 
+    static JobQuestionModal OpenQuestions(AppFixture app, List<CyrodorJobQuestion> questions)
+    {
+        var modal = app.Pages.Get<JobQuestionModal, JobQuestionModalData>(new JobQuestionModalData
+        {
+            QuestionType = QuestionType.JobStart,
+            JobStartData = new JobStartData { JobStartQuestions = questions, WorkOrderId = 1001 }
+        });
+        app.Run(() => app.Window.Navigation.PushModalAsync(modal));
+        app.Phone.Settle();
+        return modal;
+    }
+
     [Fact]
     public void Questions_ABooleanFollowUpKeepsItsDropdown_PreviousUndoesIt_AndTheAnswersAreStoredAndSent()
     {
@@ -98,13 +110,7 @@ public class StartJobTests(ServerFixture server)
             new() { MmsQuestionId = 1, Question = "Safe?", IsJobStart = true, AnswerValueType = "Boolean", FollowupQuestions = [followUp] },
             new() { MmsQuestionId = 3, Question = "Tool?", IsJobStart = true, AnswerValueType = "Dropdown", DropdownAnswerOptions = "Rake, Shovel" }
         };
-        var modal = app.Pages.Get<JobQuestionModal, JobQuestionModalData>(new JobQuestionModalData
-        {
-            QuestionType = QuestionType.JobStart,
-            JobStartData = new JobStartData { JobStartQuestions = questions, WorkOrderId = 1001 }
-        });
-        app.Run(() => app.Window.Navigation.PushModalAsync(modal));
-        app.Phone.Settle();
+        var modal = OpenQuestions(app, questions);
 
         app.Phone.Command("check radio2 on"); // "No" pairs with the condition "False"
         app.Phone.Command("tap Next");
@@ -122,6 +128,56 @@ public class StartJobTests(ServerFixture server)
         Assert.Empty(app.Window.Navigation.ModalStack);
         Assert.Equal([(1, "Yes"), (3, "Shovel")], app.Read().CyrodorJobAnswers.AsEnumerable().Select(i => (i.QuestionId, i.Answer)));
         Assert.Equal([(1, "Yes", 2), (3, "Shovel", 2)], server.State.JobAnswers.Select(i => (i.QuestionId, i.Answer, i.EmployeeId)));
+    }
+
+    [Fact]
+    public void Questions_AFollowUpsOwnFollowUpIsChosenByItsOwnAnswer()
+    {
+        using var app = AppFixture.Start(server, Maria);
+        var hazard = new CyrodorJobQuestion { MmsQuestionId = 2, Question = "Hazard?", IsJobStart = true, AnswerValueType = "Boolean", ParentQuestionId = 1, QuestionCondition = "No",
+            FollowupQuestions =
+            [
+                new() { MmsQuestionId = 4, Question = "Fixed?", IsJobStart = true, AnswerValueType = "Boolean", ParentQuestionId = 2, QuestionCondition = "No" },
+                new() { MmsQuestionId = 5, Question = "Reported?", IsJobStart = true, AnswerValueType = "Boolean", ParentQuestionId = 2, QuestionCondition = "Yes" }
+            ] };
+        var modal = OpenQuestions(app, [
+            new() { MmsQuestionId = 1, Question = "Safe?", IsJobStart = true, AnswerValueType = "Boolean", FollowupQuestions = [hazard] },
+            new() { MmsQuestionId = 3, Question = "Tool?", IsJobStart = true, AnswerValueType = "Dropdown", DropdownAnswerOptions = "Rake, Shovel" }]);
+
+        var asked = new List<string>();
+        foreach (var radio in new[] { "radio2", "radio1", "radio1" }) // No, then Yes to the hazard
+        {
+            app.Phone.Command($"check {radio} on");
+            app.Phone.Command("tap Next");
+            asked.Add(modal.ViewModel.CurrentQuestionTitle);
+        }
+
+        Assert.Equal(["Hazard?", "Reported?", "Tool?"], asked);
+    }
+
+    [Fact]
+    public void StartJob_DoesNotStart_WhenTheAnswersCannotBeStored()
+    {
+        using var app = AppFixture.Start(server, Maria);
+        app.Store(new CyrodorJobQuestion { MmsQuestionId = 103, Question = "Tool?", LocationId = 28, IsJobStart = true, AnswerValueType = "Dropdown", DropdownAnswerOptions = "Rake, Shovel" });
+        app.Phone.Command("tap Start Job");
+        app.Phone.Command("pick picker1 Maintenance");
+        app.Phone.Command("type entry1 1001");
+        app.Phone.Command("check check1 on"); // Maria
+        app.Phone.Command("tap Start");
+        app.Phone.Command("pick picker1 Shovel");
+        using (var write = app.Services.GetRequiredService<IDbContextFactory<CyrodorWriteContext>>().CreateDbContext())
+        {
+            write.Update(app.Read().CrewMembers.Single(i => i.Id == 2).Logout()); // the idle logout ran meanwhile
+            write.SaveChanges();
+        }
+
+        app.Phone.Command("tap Submit");
+
+        Assert.Equal(TranslateHelper.Translate("StartJobFailTitle"), Assert.Single(app.Phone.Alerts).Title);
+        using var read = app.Read();
+        Assert.Empty(read.Jobs);
+        Assert.Empty(read.CyrodorJobAnswers);
     }
 
     [Fact]

@@ -51,13 +51,13 @@ public partial class JobQuestionModal : ContentPage
 
         if (ViewModel.IsLastQuestion)
         {
-            await ViewModel.SubmitAnswers();
+            var stored = await ViewModel.SubmitAnswers();
 
             if (Navigation.ModalStack.Count > 0)
                 await Navigation.PopModalAsync();
 
-            // Signal completion
-            _tcs.TrySetResult(true);
+            // Signal completion: false when the answers could not be stored
+            _tcs.TrySetResult(stored);
 
             return;
         }
