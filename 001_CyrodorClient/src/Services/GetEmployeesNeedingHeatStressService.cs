@@ -91,7 +91,7 @@ public class GetEmployeesNeedingHeatStressService(IDbContextFactory<CyrodorWrite
         }
 
         //If the logged in employee belongs to an excluded location, then return an empty list.
-        if (crewMembers.First(i => i.IsLoggedIn).LocationId is 28 or 31)
+        if ((await readDbContext.CrewMembers.FirstAsync(i => i.IsLoggedIn)).LocationId is 28 or 31)
         {
             return [];
         }

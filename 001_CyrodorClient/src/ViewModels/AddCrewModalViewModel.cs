@@ -189,7 +189,7 @@ public class AddCrewModalViewModel : INotifyPropertyChanged
 
     /// <summary>
     /// Checks all loaded crew members, not just the selected ones. IsBusy is set for the duration,
-    /// and any failure returns an empty list.
+    /// and any failure returns the selected members, to be safe.
     /// </summary>
     public async Task<List<ClientEmployee>> GetEmployeesRequiringHeatAcknowledgement()
     {
@@ -200,7 +200,7 @@ public class AddCrewModalViewModel : INotifyPropertyChanged
         }
         catch
         {
-            return [];
+            return CrewMembers.Where(i => i.IsSelected).ToList();
         }
         finally
         {

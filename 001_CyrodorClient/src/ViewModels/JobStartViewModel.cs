@@ -350,9 +350,10 @@ public class JobStartViewModel : INotifyPropertyChanged
         }).ToList();
 
         // Entries are saved locally and the crew is updated before anything is sent, so a failed
-        // submission still leaves the local record and crew state in place.
+        // submission still leaves the local record, the heat-stress entries and crew state in place.
         writeContext.AddRange(jobEntries);
         await writeContext.AddRangeAsync(locationTrackingEntries);
+        await writeContext.AddRangeAsync(heatIndexTrackingEntries);
         await writeContext.SaveChangesAsync();
         UpdateCrew(crewMembers);
 
@@ -461,14 +462,13 @@ public class JobStartViewModel : INotifyPropertyChanged
 
         try
         {
-            // Any exception leaves the result as the empty list, so callers see no employees
-            // needing acknowledgement.
+            // Any exception leaves the selected crew needing acknowledgement, to be safe.
             employeesRequiringAcknowledgement = await _getEmployeesNeedingHeatStressService
                 .GetEmployeesRequiringHeatAcknowledgement(CrewMembers);
         }
         catch
         {
-            // Assume empty return is due to no employees requiring heat action
+            employeesRequiringAcknowledgement = CrewMembers.Where(i => i.IsSelected).ToList();
         }
 
         // Reset after the catch, so IsBusy is cleared on both success and failure.

@@ -182,6 +182,20 @@ public class ManageJobTests(ServerFixture server)
     }
 
     [Fact]
+    public void AddCrew_WithTheServerAndWeatherDown_TheNewCrewAcknowledge()
+    {
+        using var app = AppFixture.Start(server, Maria);
+        Open(app, JobType.Install, 2);
+        ApiSettings.BaseAddress = ApiSettings.WeatherAddress = ServerFixture.DownAddress();
+        app.Phone.Command("tap Manage Jobs");
+        app.Phone.Command("tap list1 1 add_crew.png");
+        app.Phone.Command("check check1 on"); // Jenny, off the job
+        app.Phone.Command("tap Done");
+
+        Assert.Equal("Jenny Olson", Assert.IsType<HeatStressAcknowledgement>(app.Page).ViewModel.CurrentEmployee.Name);
+    }
+
+    [Fact]
     public void RemoveCrew_StopsTheSelectedCrewsEntries_ButNotEveryone_AndNotTheLastOne()
     {
         using var app = AppFixture.Start(server, Maria);

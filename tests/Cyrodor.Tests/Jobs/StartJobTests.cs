@@ -1,3 +1,4 @@
+using Cyrodor.Client.Data.ApiServices;
 using Cyrodor.Client.Data.Contexts;
 using Cyrodor.Client.Data.Dtos;
 using Cyrodor.Client.Data.Enums;
@@ -60,6 +61,28 @@ public class StartJobTests(ServerFixture server)
         Assert.Equal([EmployeeState.OnJob, EmployeeState.OnJob, EmployeeState.OffJob], read.CrewMembers.OrderBy(i => i.Id).Select(i => i.JobState));
         Assert.Equal(jobs.Select(i => i.UniqueId), server.State.Jobs.OrderBy(i => i.EmployeeId).Select(i => i.UniqueId));
         Assert.Equal([1, 2], server.State.HeatStressTracking.Where(i => i.Date.Date == DateTime.Today).Select(i => i.EmployeeId).Order());
+    }
+
+    [Fact]
+    public void StartJob_WithTheServerAndWeatherDown_AsksTheCrewToAcknowledge_ThenStartsAndKeepsTheHeatTrackingOnThePhone()
+    {
+        using var app = AppFixture.Start(server, Maria);
+        ApiSettings.BaseAddress = ApiSettings.WeatherAddress = ServerFixture.DownAddress();
+        app.Phone.Command("tap Start Job");
+        app.Phone.Command("pick picker1 Maintenance");
+        app.Phone.Command("type entry1 1001");
+        app.Phone.Command("check check1 on"); // Maria
+        app.Phone.Command("tap Start");
+
+        Assert.IsType<HeatStressAcknowledgement>(app.Page);
+        app.Phone.Command("photo Camera");
+        app.Phone.Command("sign SignaturePad");
+        app.Phone.Command("tap Submit");
+
+        Assert.IsType<MainPage>(app.Page);
+        using var read = app.Read();
+        Assert.Equal(1001, read.Jobs.Single().WorkOrderId);
+        Assert.Equal(2, read.HeatStressTracking.Single().EmployeeId);
     }
 
     [Theory]
