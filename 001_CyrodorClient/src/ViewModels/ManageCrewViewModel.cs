@@ -56,9 +56,9 @@ public class ManageCrewViewModel : INotifyPropertyChanged
     /// <summary>
     /// The logged-in member's id is sent apart from the rest. If nobody is logged in, First throws,
     /// the catch swallows it and nothing is uploaded. If several are marked, only the first one
-    /// counts.
+    /// counts. Success means the server returned as many entries as were sent.
     /// </summary>
-    public async Task UploadCrew()
+    public async Task<bool> UploadCrew()
     {
         try
         {
@@ -66,10 +66,12 @@ public class ManageCrewViewModel : INotifyPropertyChanged
             var availableCrew = await readContext.CrewMembers.ToListAsync();
             var currentLoggedInUser = availableCrew.First(i => i.IsLoggedIn);
             var otherCrew = availableCrew.Where(i => !i.IsLoggedIn).ToList();
-            await _apiEmployeeService.UploadCrew(currentLoggedInUser.Id, otherCrew);
+            var uploadResponse = await _apiEmployeeService.UploadCrew(currentLoggedInUser.Id, otherCrew);
+            return otherCrew.Count == uploadResponse?.Count;
         }
         catch (Exception)
         {
+            return false;
         }
     }
 

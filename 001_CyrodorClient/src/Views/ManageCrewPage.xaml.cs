@@ -32,7 +32,10 @@ public partial class ManageCrewPage : ContentPage
     {
         if (Connectivity.Current.NetworkAccess == NetworkAccess.Internet)
         {
-            await ViewModel.UploadCrew();
+            if (!await ViewModel.UploadCrew())
+            {
+                await DisplayAlert(TranslateHelper.Translate("UploadCrewFailedTitle"), TranslateHelper.Translate("UploadCrewFailedMessage"), TranslateHelper.Translate("InfoMessageOkay"));
+            }
 
             await Navigation.PopAsync();
         }

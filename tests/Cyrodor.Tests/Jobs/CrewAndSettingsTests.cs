@@ -81,17 +81,23 @@ public class CrewAndSettingsTests(ServerFixture server)
     }
 
     [Theory]
-    [InlineData(true, new[] { 3, 5 })]
-    [InlineData(false, new[] { 1, 3, 4 })]
-    public void ManageCrewDone_UploadsTheCrewWhenOnline_AndGoesBack(bool online, int[] serverCrew)
+    [InlineData(true, 5, new[] { 3, 5 })]
+    [InlineData(false, 5, new[] { 1, 3, 4 })]
+    [InlineData(true, 99, new[] { 3, 99 })] // the server does not know 99: the upload fails
+    public void ManageCrewDone_UploadsTheCrewWhenOnline_AndGoesBack(bool online, int member, int[] serverCrew)
     {
         using var app = AppFixture.Start(server, Maria);
-        app.Store(Member(3), Member(5));
+        app.Store(Member(3), Member(member));
         app.Phone.Command("tap Manage Crew");
         if (!online) app.Phone.Command("network off");
 
         app.Phone.Command("tap Done");
 
+        if (member == 99)
+        {
+            Alerted(app, "UploadCrewFailedMessage");
+            app.Phone.Command("answer ok");
+        }
         Assert.IsType<MainPage>(app.Page);
         Assert.Equal(serverCrew, server.State.Crews[2].Order());
     }
