@@ -1,9 +1,11 @@
+using System.Collections;
 using System.Reflection;
 using Cyrodor.Client.Data.ApiServices;
 using Cyrodor.Client.Data.Contexts;
 using Cyrodor.Client.Data.Enums;
 using Cyrodor.Client.Data.Models;
 using Cyrodor.Client.Platforms.Android.Services;
+using Cyrodor.Client.Platforms.Android.Services.Interfaces;
 using Cyrodor.Domain.Enums;
 using Cyrodor.Tests.Api;
 using Cyrodor.Tests.App;
@@ -32,6 +34,18 @@ public class BackgroundServiceTests(ServerFixture server)
 
     static ClientJobEntry Job(int workOrderId) =>
         ClientJobEntry.StartJob(workOrderId, JobType.Maintenance, [Maria], "7155550102", "14", null, 2, "4.2.0")[0];
+
+    [Fact]
+    public void Services_StartBelowAndroid9_WhereTheForegroundServicePermissionDoesNotExist()
+    {
+        using var app = AppFixture.Start(server, Maria, f => { f.SdkInt = 27; f.GrantedPermissions.Remove("android.permission.FOREGROUND_SERVICE"); });
+        var running = (IDictionary)typeof(Android.Content.Context).GetField("RunningServices", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
+        running.Clear(); // the services earlier tests started
+
+        app.Services.GetRequiredService<IForegroundServiceHandler>().StartForegroundServices();
+
+        Assert.Contains(typeof(CyrodorJobSubmissionService), running.Keys.Cast<Type>());
+    }
 
     [Fact]
     public void Tracking_StoresARowForAMoveAndForATick_TaggedWithTheOpenJob()

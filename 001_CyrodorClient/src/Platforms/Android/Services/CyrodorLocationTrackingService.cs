@@ -28,6 +28,8 @@ public class CyrodorLocationTrackingService : Service, ILocationListener
 
     private static bool _timerRunning;
 
+    private bool _destroyed;
+
     private static LocationManager LocationManager { get => global::Android.App.Application.Context.GetSystemService(LocationService) as LocationManager; }
 
     // Send a save location tracking after the application changes location
@@ -60,10 +62,11 @@ public class CyrodorLocationTrackingService : Service, ILocationListener
         }
     }
 
-    // Every time the service is started this code will begin tracking the user's location 
+    // Every time the service is started this code will begin tracking the user's location, without
+    // blocking the main thread that the start command comes on
     public override StartCommandResult OnStartCommand(Intent intent, [GeneratedEnum] StartCommandFlags flags, int startId)
     {
-        BeginTrackingLocationData().Wait();
+        _ = BeginTrackingLocationData();
 
         // Prevents the service being destroyed
         return StartCommandResult.Sticky;
@@ -88,8 +91,10 @@ public class CyrodorLocationTrackingService : Service, ILocationListener
 
             _timerRunning = true;
             // If the user doesn't move positions the OnLocationChanged() will not be called, so user location needs to be saved periodually 
+            // until this service is destroyed
             Microsoft.Maui.Controls.Device.StartTimer(TimeSpan.FromMilliseconds(requestInterval), () =>
                 {
+                    if (_destroyed) return false;
                     SaveLocationTrackingData();
                     return true;
                 }
@@ -148,6 +153,9 @@ public class CyrodorLocationTrackingService : Service, ILocationListener
     public override void OnDestroy()
     {
         LocationManager.RemoveUpdates(this);
+        // Its timer ends, and the next start of the service tracks again
+        _destroyed = true;
+        _timerRunning = false;
         base.OnDestroy();
     }
 

@@ -20,7 +20,9 @@ public class ForegroundServiceHandler : Service, IForegroundServiceHandler
     private static bool HasForegroundServicePermissions
     {
 #pragma warning disable CA1416
-        get => ContextCompat.CheckSelfPermission(global::Android.App.Application.Context, global::Android.Manifest.Permission.ForegroundService) == Permission.Granted;
+        // The permission exists from Android 9 (API 28); before that no service needs it.
+        get => !OperatingSystem.IsAndroidVersionAtLeast(28)
+               || ContextCompat.CheckSelfPermission(global::Android.App.Application.Context, global::Android.Manifest.Permission.ForegroundService) == Permission.Granted;
 #pragma warning restore CA1416
     }
     public void StartForegroundServices()

@@ -14,6 +14,8 @@ public class HeatStressSubmissionService : Service
 {
     public static readonly Intent Intent = new(global::Android.App.Application.Context, typeof(HeatStressSubmissionService));
 
+    private static bool _timerRunning;
+
     public override IBinder? OnBind(Intent? intent)
     {
         return null;
@@ -47,9 +49,11 @@ public class HeatStressSubmissionService : Service
             var readFactory = Current.Instance?.Services.GetService<IDbContextFactory<CyrodorReadContext>>();
             await using var read = await readFactory!.CreateDbContextAsync();
             var hasCrew = await read.CrewMembers.FirstOrDefaultAsync(i => i.IsLoggedIn) != null;
-            if (hasCrew)
+            // One timer for the whole process, however often the service is started
+            if (hasCrew && !_timerRunning)
             {
                 var minutes = await read.SystemConfig.FirstAsync(i => i.Name.Equals("JobSubmitInterval"));
+                _timerRunning = true;
                 Device.StartTimer(TimeSpan.FromMinutes(Convert.ToInt32(minutes.Value)),
                     () =>
                     {
