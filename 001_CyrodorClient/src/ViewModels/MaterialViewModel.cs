@@ -95,7 +95,7 @@ public class MaterialViewModel : INotifyPropertyChanged
 
         // With no stored material entry, the quantity starts at 0.
         CurrentMaterialQuantity = MaterialEntry?.Quantity ?? 0;
-        var employee = await readContext.CrewMembers.FirstAsync(i => i.IsLoggedIn);
+        var employee = await readContext.CrewMembers.FirstOrDefaultAsync(i => i.IsLoggedIn);
         // A new entry is built from the active job: its unique id, work order and employee, the
         // derived unit, and a quantity of 0.
         if (MaterialEntry is null)
@@ -127,8 +127,8 @@ public class MaterialViewModel : INotifyPropertyChanged
     {
         await using var writeContext = await _writeContext.CreateDbContextAsync();
 
-        // update db
-        if (CurrentMaterialQuantity > 0)
+        // update db: a stored entry is updated, whatever quantity it was stored with
+        if (MaterialEntry!.Id > 0)
             writeContext.Update(MaterialEntry);
         else
             await writeContext.AddAsync(MaterialEntry!);

@@ -160,6 +160,21 @@ public class ManageJobTests(ServerFixture server)
     }
 
     [Fact]
+    public void Material_StoredAtZero_IsUpdatedByTheNextSave()
+    {
+        using var app = AppFixture.Start(server, Maria);
+        var job = Open(app, JobType.Install, 2)[0];
+        app.Store(new ClientMaterialEntry { JobId = job.UniqueId, Quantity = 0, UnitOfMeasure = UnitOfMeasure.Length, WorkId = 1001, EmpId = 2 });
+        app.Phone.Command("tap Manage Jobs");
+        app.Phone.Command("tap list1 1 material.png");
+        app.Phone.Command("type entry1 12");
+        app.Phone.Command("tap Save");
+
+        Assert.IsType<ManageJobPage>(app.Page);
+        Assert.Equal(12.0, Assert.Single(Rows(app, i => i.Materials)).Quantity);
+    }
+
+    [Fact]
     public void AddCrew_TheNewCrewAcknowledgeFirst_ThenJoinTheRunningJob()
     {
         using var app = AppFixture.Start(server, Maria);
