@@ -122,6 +122,12 @@ public class StartTimeAdjustmentViewModel : INotifyPropertyChanged
 
     public async Task InitAsync()
     {
+        // The constructor's call comes before the page sets the work order: nothing to load yet.
+        if (WorkOrderId == 0)
+        {
+            return;
+        }
+
         await using var readContext = await _readContext.CreateDbContextAsync();
 
         // Only entries that are in progress and belong to WorkOrderId are loaded.
@@ -131,6 +137,8 @@ public class StartTimeAdjustmentViewModel : INotifyPropertyChanged
         var employeeIds = Jobs.Select(i => i.EmployeeId).Distinct().ToList();
         Employees = await readContext.CrewMembers.Where(i => employeeIds.Contains(i.Id)).ToListAsync();
 
+        // A new list each load, so a second load does not add the entries again and the view hears of it.
+        var entries = new List<ClientJobEntryStartTimeEdit>();
         foreach (var job in Jobs)
         {
             // An entry with no InitialStartTime falls back to StartTime. Both values then match,
@@ -146,7 +154,7 @@ public class StartTimeAdjustmentViewModel : INotifyPropertyChanged
                 continue;
             }
 
-            JobEntries.Add(new ClientJobEntryStartTimeEdit(new Services.UserNotifier())
+            entries.Add(new ClientJobEntryStartTimeEdit(new Services.UserNotifier())
             {
                 Id = job.Id,
                 UniqueId = job.UniqueId ?? string.Empty,
@@ -159,6 +167,8 @@ public class StartTimeAdjustmentViewModel : INotifyPropertyChanged
                 SelectedTime = job.StartTime.TimeOfDay
             });
         }
+
+        JobEntries = entries;
     }
 
     public async Task UpdateJobs()

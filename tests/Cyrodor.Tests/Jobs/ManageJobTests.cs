@@ -245,6 +245,10 @@ public class ManageJobTests(ServerFixture server)
         app.Phone.Command("tap Manage Jobs");
         app.Phone.Command("tap list1 1 stop.png");
         app.Phone.Command("tap Adjust Start Times");
+        var adjust = Assert.IsType<StartTimeAdjustmentModal>(app.Page).ViewModel;
+        app.Run(() => adjust.InitAsync()); // loaded again: the same two entries
+        Assert.Equal([1, 2], adjust.JobEntries.Select(i => i.EmployeeId).Order());
+        app.Phone.Command("screen");
         app.Phone.Command("time time1 07:52");
         app.Phone.Command("time time2 08:11");
         Assert.Equal(("toast", TranslateHelper.Translate("StartTimeWarning")), Assert.Single(app.Shown, i => i.Kind == "toast"));
