@@ -65,10 +65,16 @@ public class DeviceEssentials : IDeviceInfo, IVersionTracking, IGeolocation, ICo
 
     public string CurrentBuild => Facts.AppBuild;
 
-    // Geolocation: where the phone is, or null while it has no fix.
-    public Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Here());
+    // Geolocation: where the phone is, or null while it has no fix; without a location permission
+    // the lookup fails as Android's does.
+    public Task<Location> GetLastKnownLocationAsync() => Located();
 
-    public Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Task.FromResult(Here());
+    public Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Located();
+
+    static Task<Location> Located() =>
+        Facts.GrantedPermissions.Any(i => i is "android.permission.ACCESS_FINE_LOCATION" or "android.permission.ACCESS_COARSE_LOCATION")
+            ? Task.FromResult(Here())
+            : Task.FromException<Location>(new PermissionException("LocationWhenInUse permission was not granted: Denied"));
 
     static Location Here() => Facts.Latitude is double latitude && Facts.Longitude is double longitude
         ? new Location(latitude, longitude, DateTimeOffset.Now)

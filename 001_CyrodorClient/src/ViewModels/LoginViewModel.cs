@@ -266,8 +266,8 @@ namespace Cyrodor.Client.ViewModels
             await HandleSecurityLocations(employee, readContext, writeContext);
             await HandleLocationTrackConfigs(readContext, writeContext);
             await HandleLocationGeneralConfigs((int)employee.LocationId, readContext, writeContext);
-            // This call is not wrapped in a try, so an exception from the location lookup ends
-            // Login before the remaining steps.
+            // A location that cannot be read (permission denied, no location service) counts as
+            // none, and Login goes on with the remaining steps.
             await HandleLocationServicesCheck();
             await HandleMtaJobQuestions(employee.LocationId, readContext, writeContext);
             await HandleJobTypes(employee, readContext, writeContext);
@@ -410,7 +410,15 @@ namespace Cyrodor.Client.ViewModels
         
         private async Task HandleLocationServicesCheck()
         {
-            Location = await Microsoft.Maui.Devices.Sensors.Geolocation.Default.GetLastKnownLocationAsync();
+            try
+            {
+                Location = await Microsoft.Maui.Devices.Sensors.Geolocation.Default.GetLastKnownLocationAsync();
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+                Location = null;
+            }
             HasEnabledLocationServices = Location is not null;
         }
         

@@ -91,13 +91,14 @@ public class LoginTests(ServerFixture server)
     [InlineData("", "InvalidIdTitle")]
     [InlineData("network off", "NoConnection")]
     [InlineData("location off", "LocationDisabledTitle")]
+    [InlineData("location denied", "LocationDisabledTitle")]
     public void LoginPage_StaysWithAnAlert_WhenItsChecksFail(string before, string title)
     {
-        using var app = AppFixture.Start(server);
+        using var app = AppFixture.Start(server, facts: f => f.GrantedPermissions.RemoveAll(i => before == "location denied" && i.Contains("_LOCATION")));
 
         if (before != "")
         {
-            app.Phone.Command(before);
+            if (before != "location denied") app.Phone.Command(before);
             app.Phone.Command("type entry1 2");
         }
         app.Phone.Command("tap Log In");
