@@ -16,7 +16,8 @@ namespace Cyrodor.Client
             var pageFactory = activationState!.Context.Services.GetService<PageFactory>();
             var navPage = new NavigationPage(pageFactory?.Get<MainPage>());
 
-            // The handler acts on the navPage created for this window.
+            // The handler acts on the navPage created for this window; a window made earlier gives up its own.
+            MessagingCenter.Unsubscribe<object>(this, "ForceLogout");
             MessagingCenter.Subscribe<object>(this, "ForceLogout", async _ =>
             {
                 // Popping first leaves the login page directly above the main page, however deep

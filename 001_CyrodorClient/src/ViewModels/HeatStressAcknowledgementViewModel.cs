@@ -151,8 +151,8 @@ public class HeatStressAcknowledgementViewModel : INotifyPropertyChanged
   
     public async Task SubmitAcknowledgements()
     {
-        var readContext = await this._readContext.CreateDbContextAsync();
-        var writeContext = await this._writeContext.CreateDbContextAsync();
+        await using var readContext = await this._readContext.CreateDbContextAsync();
+        await using var writeContext = await this._writeContext.CreateDbContextAsync();
         try {
             var empIds = this.Acknowledgements.Select(i => i.EmployeeId).ToList();
             var ack = await readContext.CrewMembers.Where(i => empIds.Contains(i.Id)).ToListAsync();
@@ -176,6 +176,8 @@ public class HeatStressAcknowledgementViewModel : INotifyPropertyChanged
             await writeContext.SaveChangesAsync();
       
         } catch (Exception e) {
+            // The acknowledgements alone are saved again, without the employee changes that failed
+            writeContext.ChangeTracker.Clear();
             writeContext.AddRange(Acknowledgements);
             await writeContext.SaveChangesAsync();
         }
@@ -186,7 +188,8 @@ public class HeatStressAcknowledgementViewModel : INotifyPropertyChanged
     #region Private Methods - Heat Checks
     private string GetHeatIndexMessage() {
         // The row with the highest Id is treated as today's reading.
-        var index = this._readContext.CreateDbContext()
+        using var readContext = this._readContext.CreateDbContext();
+        var index = readContext
             .HeatIndexData
             .OrderByDescending(i => i.Id)
             .FirstOrDefaultAsync().Result;

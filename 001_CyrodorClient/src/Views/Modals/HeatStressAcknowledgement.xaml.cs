@@ -174,7 +174,7 @@ public partial class HeatStressAcknowledgement : ContentPage
         inputStream.Position = 0;
 
         using var originalImage = PlatformImage.FromStream(inputStream);
-        var resizedImage = originalImage.Resize(maxWidth, maxHeight);
+        using var resizedImage = originalImage.Resize(maxWidth, maxHeight);
 
         var outputStream = new MemoryStream();
         await resizedImage.SaveAsync(outputStream, ImageFormat.Jpeg, 0.8f);
