@@ -303,8 +303,8 @@ public class JobQuestionModalViewModel : INotifyPropertyChanged
             FollowupQuestions = followupQuestion.FollowupQuestions
         };
 
-        // The list is chosen by the base question's IsJobStart flag, not by IsStartQuestion.
-        List<CyrodorJobQuestion> queue = baseQuestion.IsJobStart ? QuestionData.JobStartData.JobStartQuestions : QuestionData.JobStopData.JobStopQuestions;
+        // The list is the modal's own (a question may be asked at both start and stop).
+        List<CyrodorJobQuestion> queue = IsStartQuestion ? QuestionData.JobStartData.JobStartQuestions : QuestionData.JobStopData.JobStopQuestions;
 
         // The follow-up goes directly after its base. Its own follow-ups are chosen when it is
         // answered, since every answered question comes through here.

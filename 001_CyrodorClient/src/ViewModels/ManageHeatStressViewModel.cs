@@ -176,11 +176,10 @@ public class ManageHeatStressViewModel : INotifyPropertyChanged
 
                 var employee = await readContext.CrewMembers.FirstOrDefaultAsync(i => i.Id == entry.EmployeeId);
 
-                // The employee's last acknowledgement time and the removal of the stored entry are
-                // saved together.
-                employee = employee with { LastHeatStressAcknowledgement = DateTime.Now };
-                
-                writeContext.Update(employee);
+                // The employee's last acknowledgement time (when still in the crew) and the removal
+                // of the stored entry are saved together.
+                if (employee is not null)
+                    writeContext.Update(employee with { LastHeatStressAcknowledgement = DateTime.Now });
                 
                 writeContext.Remove(entry);
                 

@@ -134,9 +134,9 @@ public class UpdateJobStatusConfirmModalViewModel : INotifyPropertyChanged
         var today = DateTime.Today.Date;
 
         // Only a resume of jobs paused before today goes through the heat-stress check; a pause
-        // and resume on the same day skips it. Every paused job is expected to have a PauseTime
-        // here, because Value is read directly.
-        if (jobs.Any(i => i.PauseTime.Value.Date < today.Date))
+        // and resume on the same day skips it. An entry of crew added while the job was paused
+        // has no PauseTime of its own and does not count.
+        if (jobs.Any(i => i.PauseTime?.Date < today.Date))
         {
             var empIds = jobs.Select(i => i.EmployeeId).Distinct().ToList();
             

@@ -45,7 +45,19 @@ public partial class SettingsPage
             return;
         }
 
-        await ViewModel!.SubmitJobsAsync();
+        try
+        {
+            await ViewModel!.SubmitJobsAsync();
+        }
+        catch (Exception)
+        {
+            // The server could not be reached: nothing was marked submitted
+            await DisplayAlert(
+                TranslateHelper.Translate("ProcessingErrorTitle"),
+                TranslateHelper.Translate("ProcessingErrorMessage"),
+                TranslateHelper.Translate("InfoMessageOkay"));
+            return;
+        }
 
         await DisplayAlert(
             TranslateHelper.Translate("SubmitJobsSuccessTitle"),
@@ -95,7 +107,18 @@ public partial class SettingsPage
 
     private async void DisplayCrewClicked(object? sender, EventArgs e)
     {
-        await ViewModel!.UpdateIsDisplayingCrew();
+        try
+        {
+            await ViewModel!.UpdateIsDisplayingCrew();
+        }
+        catch (Exception)
+        {
+            // The server could not be reached, so the setting was not stored either
+            await DisplayAlert(
+                TranslateHelper.Translate("ProcessingErrorTitle"),
+                TranslateHelper.Translate("ProcessingErrorMessage"),
+                TranslateHelper.Translate("InfoMessageOkay"));
+        }
     }
 
     private async void DownloadCrewClicked(object? sender, EventArgs e)

@@ -1,3 +1,4 @@
+using Cyrodor.Client.Data.ApiServices;
 using Cyrodor.Client.Data.Contexts;
 using Cyrodor.Client.Data.Enums;
 using Cyrodor.Client.Data.Models;
@@ -139,6 +140,14 @@ public class CrewAndSettingsTests(ServerFixture server)
         app.Phone.Command("tap Submit Jobs");
         app.Phone.Command("answer yes");
         Assert.Equal("paused", Assert.Single(server.State.Jobs).UniqueId);
+
+        // With the server down the worker is told, and nothing is marked submitted.
+        app.Phone.Command("answer ok");
+        ApiSettings.BaseAddress = ServerFixture.DownAddress();
+        app.Phone.Command("tap Submit Jobs");
+        app.Phone.Command("answer yes");
+        Alerted(app, "ProcessingErrorMessage");
+        Assert.Equal(JobStatus.Paused, app.Read().Jobs.Single(i => i.UniqueId == "paused").Status);
     }
 
     [Theory]

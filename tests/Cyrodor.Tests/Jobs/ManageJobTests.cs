@@ -88,6 +88,28 @@ public class ManageJobTests(ServerFixture server)
         Assert.Equal(4, server.State.Jobs.Count);
     }
 
+    [Fact]
+    public void Resume_AfterCrewJoinedThePausedJob_ResumesEveryone()
+    {
+        using var app = AppFixture.Start(server, Maria);
+        Open(app, JobType.Install, 2);
+        app.Phone.Command("tap Manage Jobs");
+        app.Phone.Command("tap list1 1 pause.png");
+        app.Phone.Command("tap Yes");
+        app.Phone.Command("tap list1 1 add_crew.png");
+        app.Phone.Command("check check1 on"); // Jenny, off the job
+        app.Phone.Command("tap Done");
+        app.Phone.Command("photo Camera");
+        app.Phone.Command("sign SignaturePad");
+        app.Phone.Command("tap Submit");
+
+        app.Phone.Command("tap list1 1 resume.png");
+        app.Phone.Command("tap Yes");
+
+        Assert.IsType<ManageJobPage>(app.Page);
+        Assert.Equal([2, 4], Jobs(app).Where(i => i.Status == JobStatus.Active).Select(i => i.EmployeeId).Order());
+    }
+
     [Theory]
     [InlineData(false)]
     [InlineData(true)]

@@ -110,13 +110,11 @@ public class StartJobTests(ServerFixture server)
         Assert.Equal(EmployeeState.OffJob, read.CrewMembers.Single().JobState);
     }
 
-    static JobQuestionModal OpenQuestions(AppFixture app, List<CyrodorJobQuestion> questions)
+    static JobQuestionModal OpenQuestions(AppFixture app, List<CyrodorJobQuestion> questions, bool stop = false)
     {
-        var modal = app.Pages.Get<JobQuestionModal, JobQuestionModalData>(new JobQuestionModalData
-        {
-            QuestionType = QuestionType.JobStart,
-            JobStartData = new JobStartData { JobStartQuestions = questions, WorkOrderId = 1001 }
-        });
+        var modal = app.Pages.Get<JobQuestionModal, JobQuestionModalData>(stop
+            ? new JobQuestionModalData { QuestionType = QuestionType.JobStop, JobStopData = new JobStopData { JobStopQuestions = questions, WorkOrderId = 1001 } }
+            : new JobQuestionModalData { QuestionType = QuestionType.JobStart, JobStartData = new JobStartData { JobStartQuestions = questions, WorkOrderId = 1001 } });
         app.Run(() => app.Window.Navigation.PushModalAsync(modal));
         app.Phone.Settle();
         return modal;
@@ -176,6 +174,20 @@ public class StartJobTests(ServerFixture server)
         }
 
         Assert.Equal(["Hazard?", "Reported?", "Tool?"], asked);
+    }
+
+    [Fact]
+    public void Questions_AQuestionAskedAtStartAndStop_GetsItsFollowUpAtTheStop()
+    {
+        using var app = AppFixture.Start(server, Maria);
+        var modal = OpenQuestions(app, [new() { MmsQuestionId = 1, Question = "Safe?", IsJobStart = true, IsJobEnd = true, AnswerValueType = "Boolean",
+            FollowupQuestions = [new() { MmsQuestionId = 2, Question = "Why not?", AnswerValueType = "String", ParentQuestionId = 1, QuestionCondition = "No" }] },
+            new() { MmsQuestionId = 3, Question = "Bags?", IsJobEnd = true, AnswerValueType = "Number" }], stop: true);
+
+        app.Phone.Command("check radio2 on");
+        app.Phone.Command("tap Next");
+
+        Assert.Equal("Why not?", modal.ViewModel.CurrentQuestionTitle);
     }
 
     [Fact]
