@@ -53,8 +53,8 @@ public partial class SettingsPage
         {
             // The server could not be reached: nothing was marked submitted
             await DisplayAlert(
-                TranslateHelper.Translate("ProcessingErrorTitle"),
-                TranslateHelper.Translate("ProcessingErrorMessage"),
+                TranslateHelper.Translate("SubmitJobsFailedTitle"),
+                TranslateHelper.Translate("SubmitJobsFailedMessage"),
                 TranslateHelper.Translate("InfoMessageOkay"));
             return;
         }
@@ -115,8 +115,8 @@ public partial class SettingsPage
         {
             // The server could not be reached, so the setting was not stored either
             await DisplayAlert(
-                TranslateHelper.Translate("ProcessingErrorTitle"),
-                TranslateHelper.Translate("ProcessingErrorMessage"),
+                TranslateHelper.Translate("DisplayCrewFailedTitle"),
+                TranslateHelper.Translate("DisplayCrewFailedMessage"),
                 TranslateHelper.Translate("InfoMessageOkay"));
         }
     }

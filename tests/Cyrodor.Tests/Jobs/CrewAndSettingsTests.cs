@@ -146,7 +146,7 @@ public class CrewAndSettingsTests(ServerFixture server)
         ApiSettings.BaseAddress = ServerFixture.DownAddress();
         app.Phone.Command("tap Submit Jobs");
         app.Phone.Command("answer yes");
-        Alerted(app, "ProcessingErrorMessage");
+        Alerted(app, "SubmitJobsFailedMessage");
         Assert.Equal(JobStatus.Paused, app.Read().Jobs.Single(i => i.UniqueId == "paused").Status);
     }
 
