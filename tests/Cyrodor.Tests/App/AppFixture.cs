@@ -97,6 +97,16 @@ public sealed class AppFixture : IDisposable
         write.SaveChanges();
     }
 
+    /// <summary>
+    /// Takes the photo, signs and taps the button on the heat-stress acknowledgement shown.
+    /// </summary>
+    public void Acknowledge(string button)
+    {
+        Phone.Command("photo Camera");
+        Phone.Command("sign SignaturePad");
+        Phone.Command("tap " + button);
+    }
+
     public Window Window => Microsoft.Maui.Controls.Application.Current!.Windows[0];
 
     /// <summary>

@@ -42,13 +42,6 @@ public class HeatStressTests(ServerFixture server)
         return modal;
     }
 
-    static void Acknowledge(AppFixture app, string button)
-    {
-        app.Phone.Command("photo Camera");
-        app.Phone.Command("sign SignaturePad");
-        app.Phone.Command("tap " + button);
-    }
-
     [Fact]
     public void Acknowledgement_StoresEachWorkersPhotoAndSignature_StampsThem_AndRunsTheOpenersContinuation()
     {
@@ -58,14 +51,12 @@ public class HeatStressTests(ServerFixture server)
         var continued = false;
         modal.SetOnAcknowledgementCompleted(() => continued = true);
 
-        Acknowledge(app, "Next");
-        app.Phone.Command("photo Camera");
-        app.Phone.Command("sign SignaturePad");
-        app.Phone.Command("tap Previous");
+        app.Acknowledge("Next");
+        app.Acknowledge("Previous");
         Assert.Equal(1, modal.ViewModel.CurrentEmployee.Id);
         Assert.False(modal.ViewModel.HasPhotoAndSignature); // Dale signs again, not with Maria's photo and signature
-        Acknowledge(app, "Next");
-        Acknowledge(app, "Submit");
+        app.Acknowledge("Next");
+        app.Acknowledge("Submit");
 
         Assert.True(continued);
         Assert.DoesNotContain(modal, app.Window.Navigation.ModalStack);
@@ -147,7 +138,7 @@ public class HeatStressTests(ServerFixture server)
         app.Phone.Command("tap list2 5 Acknowledge");
         var modal = Assert.IsType<HeatStressAcknowledgement>(app.Page);
         Assert.Equal((4, twoDaysAgo), (modal.ViewModel.CurrentEmployee.Id, modal.ViewModel.AcknowledgementOverrideDate));
-        Acknowledge(app, "Submit");
+        app.Acknowledge("Submit");
 
         Assert.Same(page, app.Page);
         Assert.Equal(HeatStressStatus.ReadyToSave, day().Status);

@@ -99,9 +99,7 @@ public class ManageJobTests(ServerFixture server)
         app.Phone.Command("tap list1 1 add_crew.png");
         app.Phone.Command("check check1 on"); // Jenny, off the job
         app.Phone.Command("tap Done");
-        app.Phone.Command("photo Camera");
-        app.Phone.Command("sign SignaturePad");
-        app.Phone.Command("tap Submit");
+        app.Acknowledge("Submit");
 
         app.Phone.Command("tap list1 1 resume.png");
         app.Phone.Command("tap Yes");
@@ -127,9 +125,7 @@ public class ManageJobTests(ServerFixture server)
         if (!coldDay)
         {
             Assert.IsType<HeatStressAcknowledgement>(app.Page);
-            app.Phone.Command("photo Camera");
-            app.Phone.Command("sign SignaturePad");
-            app.Phone.Command("tap Submit");
+            app.Acknowledge("Submit");
         }
 
         Assert.IsType<ManageJobPage>(app.Page);
@@ -206,9 +202,7 @@ public class ManageJobTests(ServerFixture server)
         app.Phone.Command("check check1 on"); // Jenny, off the job
         app.Phone.Command("tap Done");
         Assert.IsType<HeatStressAcknowledgement>(app.Page);
-        app.Phone.Command("photo Camera");
-        app.Phone.Command("sign SignaturePad");
-        app.Phone.Command("tap Submit");
+        app.Acknowledge("Submit");
 
         Assert.IsType<ManageJobPage>(app.Page);
         var jenny = Jobs(app).Single(i => i.EmployeeId == 4);

@@ -47,9 +47,7 @@ public class StartJobTests(ServerFixture server)
         foreach (var button in new[] { "Next", "Submit" })
         {
             Assert.IsType<HeatStressAcknowledgement>(app.Page);
-            app.Phone.Command("photo Camera");
-            app.Phone.Command("sign SignaturePad");
-            app.Phone.Command("tap " + button);
+            app.Acknowledge(button);
         }
 
         Assert.Contains("1001", Assert.IsType<MainPage>(app.Page).ViewModel!.ActiveJobIds);
@@ -75,9 +73,7 @@ public class StartJobTests(ServerFixture server)
         app.Phone.Command("tap Start");
 
         Assert.IsType<HeatStressAcknowledgement>(app.Page);
-        app.Phone.Command("photo Camera");
-        app.Phone.Command("sign SignaturePad");
-        app.Phone.Command("tap Submit");
+        app.Acknowledge("Submit");
 
         Assert.IsType<MainPage>(app.Page);
         using var read = app.Read();

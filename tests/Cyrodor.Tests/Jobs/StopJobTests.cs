@@ -40,9 +40,7 @@ public class StopJobTests(ServerFixture server)
         app.Phone.Command("tap Start");
         foreach (var button in new[] { "Next", "Submit" })
         {
-            app.Phone.Command("photo Camera");
-            app.Phone.Command("sign SignaturePad");
-            app.Phone.Command("tap " + button);
+            app.Acknowledge(button);
         }
         app.Phone.Command("wait 1"); // the start outlives the handler
         app.Phone.Command("tap Manage Jobs");
