@@ -42,30 +42,30 @@ namespace Cyrodor.Domain.Models
         /// and Salt becomes PlowAndSalt. Any JobType value without a case here throws ArgumentOutOfRangeException, so a new job kind
         /// needs its own mapping before it can be converted.
         /// </summary>
-        public static JobEntryOld ToJobEntryOld(JobEntry oldEntry)
+        public static JobEntryOld ToJobEntryOld(JobEntry entry)
         {
-            var jobEntryOld = new JobEntryOld
+            return new JobEntryOld
             {
-                Id = oldEntry.Id,
-                UniqueId = oldEntry.UniqueId,
-                WorkOrderId = oldEntry.WorkOrderId,
-                EmployeeId = oldEntry.EmployeeId,
-                StartTime = oldEntry.StartTime,
-                EndTime = oldEntry.EndTime,
-                PhoneNumber = oldEntry.PhoneNumber,
-                MAC = oldEntry.MAC,
-                OSVersion = oldEntry.OSVersion,
-                AppVersion = oldEntry.AppVersion,
-                StartLatitude = oldEntry.StartLatitude,
-                EndLatitude = oldEntry.EndLatitude,
-                StartLongitude = oldEntry.StartLongitude,
-                EndLongitude = oldEntry.EndLongitude,
-                CreateDate = oldEntry.CreateDate,
-                IsComplete = oldEntry.IsComplete,
-                ExportDate = oldEntry.ExportDate,
-                Comment = oldEntry.Comment,
-                IsCustomer = oldEntry.IsCustomer,
-                Type = oldEntry.Type switch
+                Id = entry.Id,
+                UniqueId = entry.UniqueId,
+                WorkOrderId = entry.WorkOrderId,
+                EmployeeId = entry.EmployeeId,
+                StartTime = entry.StartTime,
+                EndTime = entry.EndTime,
+                PhoneNumber = entry.PhoneNumber,
+                MAC = entry.MAC,
+                OSVersion = entry.OSVersion,
+                AppVersion = entry.AppVersion,
+                StartLatitude = entry.StartLatitude,
+                EndLatitude = entry.EndLatitude,
+                StartLongitude = entry.StartLongitude,
+                EndLongitude = entry.EndLongitude,
+                CreateDate = entry.CreateDate,
+                IsComplete = entry.IsComplete,
+                ExportDate = entry.ExportDate,
+                Comment = entry.Comment,
+                IsCustomer = entry.IsCustomer,
+                Type = entry.Type switch
                 {
                     JobType.Plow => JobTypeOld.PlowOnly,
                     JobType.Handwork => JobTypeOld.Handwork,
@@ -76,14 +76,12 @@ namespace Cyrodor.Domain.Models
                     _ => throw new ArgumentOutOfRangeException()
                 },
 
-                LoggedInUserId = oldEntry.LoggedInUserId,
-                TruckNumber = oldEntry.TruckNumber,
-                Service = oldEntry.Service,
-                Customer = oldEntry.Customer,
-                ShouldHaveMaterial = oldEntry.ShouldHaveMaterial
+                LoggedInUserId = entry.LoggedInUserId,
+                TruckNumber = entry.TruckNumber,
+                Service = entry.Service,
+                Customer = entry.Customer,
+                ShouldHaveMaterial = entry.ShouldHaveMaterial
             };
-
-            return jobEntryOld;
         }
     }
 }

@@ -75,7 +75,7 @@ namespace Cyrodor.Domain.Models
             /// </summary>
             public static JobEntry ToJobEntry(JobEntryOld oldEntry)
             {
-                JobEntry jbEntry =  new JobEntry
+                return new JobEntry
                 {
                     Id = oldEntry.Id,
                     UniqueId = oldEntry.UniqueId,
@@ -111,7 +111,6 @@ namespace Cyrodor.Domain.Models
                     Customer = oldEntry.Customer,
                     ShouldHaveMaterial = oldEntry.ShouldHaveMaterial
                 };
-                return jbEntry;
             }
         }
 }
