@@ -148,7 +148,7 @@ public class ManageJobViewModel : INotifyPropertyChanged
                 WorkOrderId = group.First().WorkOrderId,
                 Customer = group.First().Customer ?? "NO CUSTOMER FOUND",
                 Service = group.First().Service ?? "NO SERVICE FOUND",
-                Employees = group.Select(i => i.EmployeeId).ToList(),
+                EmployeeIds = group.Select(i => i.EmployeeId).ToList(),
                 Status = group.First().Status,
                 Type = group.First().Type,
             })

@@ -9,7 +9,7 @@ public record AggregatedJobData
     public string Customer { get; set; } = "NO CUSTOMER FOUND";
     public string Service { get; set; } = "NO SERVICE FOUND";
 
-    public List<int> Employees { get; set; } = new();
+    public List<int> EmployeeIds { get; set; } = new();
     public JobStatus Status { get; set; }
     public JobType Type { get; init; }
 

@@ -194,8 +194,6 @@ public record ClientJobEntry : JobEntry, INotifyPropertyChanged
     /// </summary>
     public (ClientJobEntry OriginalJob, ClientJobEntry NewJob) ResumeJob(LocationData locationData)
     {
-        var latitude = locationData?.Latitude;
-        var longitude = locationData?.Longitude;
         var newJob = this with
         {
             Id = 0,
@@ -205,8 +203,8 @@ public record ClientJobEntry : JobEntry, INotifyPropertyChanged
             CreateDate = DateTime.Now,
             EndTime = null,
             Status = JobStatus.Active,
-            StartLatitude = latitude,
-            StartLongitude = longitude,
+            StartLatitude = locationData?.Latitude,
+            StartLongitude = locationData?.Longitude,
             EndLatitude = null,
             EndLongitude = null,
         };
@@ -224,13 +222,13 @@ public record ClientJobEntry : JobEntry, INotifyPropertyChanged
 
     public ClientJobEntry AddComment(string comment) => this with { Comment = comment };
 
-    public ClientJobEntry UpdateWorkOrderId(int newWoid) => this with { WorkOrderId = newWoid };
+    public ClientJobEntry UpdateWorkOrderId(int newWorkOrderId) => this with { WorkOrderId = newWorkOrderId };
 
     private void OnPropertyChanged([CallerMemberName] string propertyName = "") => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
     public ClientLocationTracking CreateLocationTrackingEntry(double? latitude, double? longitude, bool isStart = false)
     {
-        var trackingEntry = new ClientLocationTracking
+        return new ClientLocationTracking
         {
             EmployeeId = EmployeeId,
             Latitude = latitude,
@@ -240,8 +238,6 @@ public record ClientJobEntry : JobEntry, INotifyPropertyChanged
             EndTime = EndTime,
             WorkOrderId = WorkOrderId
         };
-
-        return trackingEntry;
     }
 
     /// <summary>

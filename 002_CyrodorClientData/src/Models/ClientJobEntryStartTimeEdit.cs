@@ -50,8 +50,7 @@ public record ClientJobEntryStartTimeEdit : JobEntryStartTimeEdit, INotifyProper
             OnPropertyChanged();
 
             // Keeps the date and replaces only the time of day.
-            var newTime = UpdatedStartTime.Date + value;
-            UpdatedStartTime = newTime;
+            UpdatedStartTime = UpdatedStartTime.Date + value;
         }
     }
 

@@ -2,7 +2,7 @@ using Cyrodor.Client.Data.Enums;
 
 namespace Cyrodor.Client.Data.Models;
 
-public record UpdateJobStatusConfirmModalOptions(int WorkOrderId, JobStatusAction action)
+public record UpdateJobStatusConfirmModalOptions(int WorkOrderId, JobStatusAction Action)
 {
     readonly int workOrderId = WorkOrderId;
     public int WorkOrderId
@@ -11,12 +11,8 @@ public record UpdateJobStatusConfirmModalOptions(int WorkOrderId, JobStatusActio
         init => workOrderId = value;
     }
 
-    readonly JobStatusAction jobStatusAction = action;
-    /// <summary>
-    /// Named the same as the lowercase parameter, so it replaces the generated property and
-    /// deconstruction uses it.
-    /// </summary>
-    public JobStatusAction action
+    readonly JobStatusAction jobStatusAction = Action;
+    public JobStatusAction Action
     {
         get => jobStatusAction;
         init => jobStatusAction = value;

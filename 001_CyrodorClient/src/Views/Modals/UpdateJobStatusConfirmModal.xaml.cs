@@ -18,7 +18,7 @@ namespace Cyrodor.Client.Views.Modals
             _pageFactory = pageFactory;
             this.BindingContext = viewModelFactory.Get<UpdateJobStatusConfirmModalViewModel>();
             ViewModel.WorkOrderId = options.WorkOrderId;
-            ViewModel.Action = options.action;
+            ViewModel.Action = options.Action;
         }
 
         private async void OnCancelClicked(object sender, EventArgs e)
