@@ -154,9 +154,7 @@ public partial class JobStartTabPage
 
     private static T GetWorkOrderDataFromFrame<T>(object sender)
     {
-        var frame = (Frame)sender;
-        var data = (T)frame.BindingContext;
-        return data;
+        return (T)((Frame)sender).BindingContext;
     }
 
     private async void OnAddToQueue(object sender, EventArgs e)

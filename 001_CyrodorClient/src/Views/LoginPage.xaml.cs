@@ -27,9 +27,9 @@ public partial class LoginPage
 			return;
 		}
 
-		var hasPhonePermission = await Permissions.CheckStatusAsync<Permissions.Phone>();
+		var phonePermission = await Permissions.CheckStatusAsync<Permissions.Phone>();
 
-		if (hasPhonePermission != PermissionStatus.Granted)
+		if (phonePermission != PermissionStatus.Granted)
 		{
 			await DisplayAlert(TranslateHelper.Translate("RequiredPermissionTitle"), TranslateHelper.Translate("RequiredPermissionMessage"), TranslateHelper.Translate("InfoMessageOkay"));
 

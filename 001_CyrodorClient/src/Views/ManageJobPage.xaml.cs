@@ -79,8 +79,6 @@ public partial class ManageJobPage : ContentPage
 
     private static T GetObjectFromImageButtonContext<T>(object sender)
     {
-        var imageButton = (ImageButton)sender;
-        var myMaterial = (T)imageButton.BindingContext;
-        return myMaterial;
+        return (T)((ImageButton)sender).BindingContext;
     }
 }
