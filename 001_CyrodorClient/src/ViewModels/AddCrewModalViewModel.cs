@@ -124,12 +124,12 @@ public class AddCrewModalViewModel : INotifyPropertyChanged
 
             // FirstAsync throws InvalidOperationException when no job for WorkOrderId is in Active
             // or Paused status.
-            var workOrder =
+            var activeJob =
                 await readContext.Jobs.FirstAsync(i =>
                     i.WorkOrderId == WorkOrderId && (i.Status == JobStatus.Active || i.Status == JobStatus.Paused));
 
             var jobs = ClientJobEntry.AddCrewMember(
-                workOrder,
+                activeJob,
                 selectedCrew,
                 locationData,
                 loggedInUser?.Id);
@@ -182,8 +182,8 @@ public class AddCrewModalViewModel : INotifyPropertyChanged
             }
 
         // Rounds to 8 decimal places, e.g. 29.123456789 becomes 29.12345679.
-        loc.Latitude = Convert.ToDouble(Math.Round(loc.Latitude, 8));
-        loc.Longitude = Convert.ToDouble(Math.Round(loc.Longitude, 8));
+        loc.Latitude = Math.Round(loc.Latitude, 8);
+        loc.Longitude = Math.Round(loc.Longitude, 8);
         return new LocationData(loc?.Latitude, loc?.Longitude);
     }
 

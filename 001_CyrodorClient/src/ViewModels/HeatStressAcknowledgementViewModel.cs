@@ -155,13 +155,13 @@ public class HeatStressAcknowledgementViewModel : INotifyPropertyChanged
         await using var writeContext = await this._writeContext.CreateDbContextAsync();
         try {
             var empIds = this.Acknowledgements.Select(i => i.EmployeeId).ToList();
-            var ack = await readContext.CrewMembers.Where(i => empIds.Contains(i.Id)).ToListAsync();
+            var employees = await readContext.CrewMembers.Where(i => empIds.Contains(i.Id)).ToListAsync();
            
             var updatedEmployees = new List<ClientEmployee>();
             // Records are immutable, so each worker gets a copy carrying the local time as the
             // latest acknowledgement. Workers missing from CrewMembers get no copy, but their
             // acknowledgements are still added.
-            ack.ForEach((emp) => {
+            employees.ForEach((emp) => {
                 updatedEmployees.Add(emp with {
                   LastHeatStressAcknowledgement = DateTime.Now  
                 });
@@ -193,7 +193,7 @@ public class HeatStressAcknowledgementViewModel : INotifyPropertyChanged
             .HeatIndexData
             .OrderByDescending(i => i.Id)
             .FirstOrDefaultAsync().Result;
-        var heatIndexValue = index?.HeatIndexValue ?? (decimal?)null;
+        var heatIndexValue = index?.HeatIndexValue;
 
         // The "#.##" format keeps at most two decimals, so 98.456 shows as "98.46" and 100 shows
         // as "100".

@@ -307,16 +307,15 @@ public class JobStartViewModel : INotifyPropertyChanged
         PropertyChanged?.Invoke(this, new(propertyName));
     }
 
-    public void GetSelectedJobType(string? jobTypeString) =>
+    public void SetSelectedJobType(string? jobTypeString) =>
         JobType = Enum.TryParse<JobType>(jobTypeString.RemoveWhiteSpace(), out var jobType) ? jobType : Domain.Enums.JobType.Unknown;
 
     public async Task<bool> StartJob()
     {
         await using var readContext = await _readContext.CreateDbContextAsync();
         await using var writeContext = await _writeContext.CreateDbContextAsync();
-        var success = false;
 
-        GetSelectedJobType(SelectedJobTypeString ?? "Unknown");
+        SetSelectedJobType(SelectedJobTypeString ?? "Unknown");
         if (!CanStartJob) return false;
 
         var locationData = await GetLocationData();
@@ -325,26 +324,25 @@ public class JobStartViewModel : INotifyPropertyChanged
         var loggedInEmployee = await readContext.CrewMembers.FirstOrDefaultAsync(i => i.IsLoggedIn);
         var phoneNumberConfig = await readContext.SystemConfig.FirstOrDefaultAsync(i => i.Name.Equals("PhoneNumber"))
                                 ?? new();
-        var systemConfig = await readContext.SystemConfig.FirstOrDefaultAsync(i => i.Name.Equals("OsVersion"))
+        var osVersionConfig = await readContext.SystemConfig.FirstOrDefaultAsync(i => i.Name.Equals("OsVersion"))
                            ?? new();
         var workOrderId = WorkOrderId ?? 1;
         var jobType = JobType ?? Domain.Enums.JobType.CYRODORToHMI;
         var jobEntries = ClientJobEntry.StartJob(workOrderId, jobType, crewMembers, phoneNumberConfig.Value!,
-            systemConfig.Value!, locationData, loggedInEmployee?.Id, version);
-        _ = jobEntries.FirstOrDefault(i => i.UniqueId is not null)?.UniqueId;
+            osVersionConfig.Value!, locationData, loggedInEmployee?.Id, version);
         var locationTrackingEntries = new List<ClientLocationTracking>();
         // Each job entry gets one location tracking entry at the same coordinates.
         jobEntries.ForEach(job => locationTrackingEntries.Add(job.CreateLocationTrackingEntry(
             locationData.Latitude, locationData.Longitude, true)));
         
         // Uses the heat index recorded today; with no row for today the value sent is zero.
-        var heatIndexConfig = await readContext.HeatIndexData.FirstOrDefaultAsync(i => ((DateTime)i.CreatedDate).Date == DateTime.Today.Date);
+        var todaysHeatIndex = await readContext.HeatIndexData.FirstOrDefaultAsync(i => ((DateTime)i.CreatedDate).Date == DateTime.Today.Date);
         // One heat-stress entry is built for each selected crew member starting the job.
         var heatIndexTrackingEntries = crewMembers.Select(i => new ClientHeatStressTracking
         {
             EmployeeId = i.Id,
             Date = DateTime.Now,
-            HeatIndex = heatIndexConfig?.HeatIndexValue ?? Decimal.Zero,
+            HeatIndex = todaysHeatIndex?.HeatIndexValue ?? Decimal.Zero,
             Latitude = locationData.Latitude,
             Longitude = locationData.Longitude
         }).ToList();
@@ -369,9 +367,7 @@ public class JobStartViewModel : INotifyPropertyChanged
 
         // The result is true whenever the local save succeeded, whatever the server submission
         // did.
-        success = true;
-
-        return success;
+        return true;
     }
 
     private static async Task<LocationData> GetLocationData()
@@ -380,8 +376,8 @@ public class JobStartViewModel : INotifyPropertyChanged
         // With no last known location, a default LocationData is returned.
         if (location is null) return new(null, null);
         // Rounds to 8 decimal places, e.g. 12.3456789012 becomes 12.3456789.
-        location.Latitude = Convert.ToDouble(Math.Round(location.Latitude, 8));
-        location.Longitude = Convert.ToDouble(Math.Round(location.Longitude, 8));
+        location.Latitude = Math.Round(location.Latitude, 8);
+        location.Longitude = Math.Round(location.Longitude, 8);
         return new(location.Latitude, location.Longitude);
     }
 

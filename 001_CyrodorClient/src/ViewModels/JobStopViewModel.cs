@@ -558,10 +558,10 @@ public class JobStopViewModel(
 
         // Rounded to 8 decimal places with round-half-to-even, e.g. 45.1234567891 becomes
         // 45.12345679.
-        lastKnownLocation.Latitude = Convert.ToDouble(Math.Round(lastKnownLocation.Latitude, 8));
+        lastKnownLocation.Latitude = Math.Round(lastKnownLocation.Latitude, 8);
 
         lastKnownLocation.Longitude =
-            Convert.ToDouble(Math.Round(lastKnownLocation.Longitude, 8));
+            Math.Round(lastKnownLocation.Longitude, 8);
 
         return new LocationData(lastKnownLocation.Latitude, lastKnownLocation.Longitude);
     }
@@ -575,11 +575,11 @@ public class JobStopViewModel(
         await using var readContext = await _readContext.CreateDbContextAsync();
 
         // Check if original entry had material entries
-        var materialEntries = await readContext.Materials
+        var hasMaterialEntries = await readContext.Materials
             .AnyAsync(i => i.JobId.Equals(Entry.UniqueId));
 
         // An entry that should have material and has no material rows keyed to its UniqueId needs material.
-        EntryNeedsMaterial = !materialEntries;
+        EntryNeedsMaterial = !hasMaterialEntries;
     }
 
     public async Task<List<QueuedWorkOrder>> GetQueuedWorkOrders()

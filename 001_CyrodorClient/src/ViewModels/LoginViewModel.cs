@@ -231,7 +231,7 @@ namespace Cyrodor.Client.ViewModels
 
             // This row is read before syncing so that the stored record for this employee can be
             // replaced by the logged-in record at the end.
-            var employeeTemp = await readContext.CrewMembers.FirstOrDefaultAsync(i => i.Id == EmployeeId);
+            var storedEmployee = await readContext.CrewMembers.FirstOrDefaultAsync(i => i.Id == EmployeeId);
             ClientEmployee employee = null;
 
             try
@@ -265,7 +265,7 @@ namespace Cyrodor.Client.ViewModels
             // handlers staged.
             await HandleSecurityLocations(employee, readContext, writeContext);
             await HandleLocationTrackConfigs(readContext, writeContext);
-            await HandleLocationGeneralConfigs((int)employee.LocationId, readContext, writeContext);
+            await HandleLocationGeneralConfigs(employee.LocationId, readContext, writeContext);
             // A location that cannot be read (permission denied, no location service) counts as
             // none, and Login goes on with the remaining steps.
             await HandleLocationServicesCheck();
@@ -281,8 +281,8 @@ namespace Cyrodor.Client.ViewModels
             // instance.
             employee = employee.Login();
     
-            if (employeeTemp is not null)
-                writeContext.Remove(employeeTemp);
+            if (storedEmployee is not null)
+                writeContext.Remove(storedEmployee);
     
             await writeContext.AddAsync(employee);
             
@@ -589,11 +589,11 @@ namespace Cyrodor.Client.ViewModels
                 
                 // With no last known location, Location is null, this line throws, and the catch
                 // skips the whole weather step.
-                var nooaData = await _apiWeatherService.GetNoaaWeatherProperties(Location.Latitude, Location.Longitude);
-                var gridId = nooaData.Properties.GetGridXAsInt();
-                var gridY = nooaData.Properties.GetGridYAsInt();
+                var noaaData = await _apiWeatherService.GetNoaaWeatherProperties(Location.Latitude, Location.Longitude);
+                var gridX = noaaData.Properties.GetGridXAsInt();
+                var gridY = noaaData.Properties.GetGridYAsInt();
 
-                var weather = await _apiWeatherService.GetNoaaWeatherData(nooaData.Properties.GridId, gridId, gridY);
+                var weather = await _apiWeatherService.GetNoaaWeatherData(noaaData.Properties.GridId, gridX, gridY);
 
                 decimal? heatIndex;
                 var heatIndexValues = new List<decimal>();
@@ -611,8 +611,8 @@ namespace Cyrodor.Client.ViewModels
                     // Heat index values are converted from Celsius to Fahrenheit. For example, 30
                     // gives 30 * 9 / 5 = 54, plus 32 = 86.
                     var heatIndexC = i?.Value * 9 / 5;
-                    var heatInndexF = heatIndexC + 32;
-                    heatIndexValues.Add(Convert.ToDecimal(heatInndexF));
+                    var heatIndexF = heatIndexC + 32;
+                    heatIndexValues.Add(Convert.ToDecimal(heatIndexF));
                 });
 
                 // The highest of today's readings is kept, so 84, 91 and 88 give 91. If there is
@@ -663,11 +663,11 @@ namespace Cyrodor.Client.ViewModels
                 // up to 23:59:59.999.
                 var statusItems = new List<WorkOrderStatusItem>()
                 {
-                    new() { Id = 1, Name = "Active", IsSelected = true },
-                    new() { Id = 2, Name = "In Process", IsSelected = true }
+                    new() { Id = (int)WorkOrderStatus.Active, Name = "Active", IsSelected = true },
+                    new() { Id = (int)WorkOrderStatus.InProcess, Name = "In Process", IsSelected = true }
                 };
 
-                var wo = new DispatchWorkOrderRequest()
+                var request = new DispatchWorkOrderRequest()
                 {
                     LocationIds = new List<int> { locationId },
                     StatusItems = statusItems,
@@ -678,7 +678,7 @@ namespace Cyrodor.Client.ViewModels
                     CrewForeman = null
                 };
 
-                var request = await _apiJobEntryService.GetDispatchWorkOrders(wo);
+                var dispatchWorkOrders = await _apiJobEntryService.GetDispatchWorkOrders(request);
 
                 var existingData = await readContext.DispatchWorkOrders.ToListAsync();
             
@@ -689,7 +689,7 @@ namespace Cyrodor.Client.ViewModels
                     writeContext.RemoveRange(existingData);
                 }
 
-                await writeContext.AddRangeAsync(request);
+                await writeContext.AddRangeAsync(dispatchWorkOrders);
                 await writeContext.SaveChangesAsync();
             }
             catch (Exception e)
@@ -702,9 +702,7 @@ namespace Cyrodor.Client.ViewModels
         {
             try
             {
-                const string busyMessage = "Checking for crew members...";
-
-                BusyMessage = busyMessage;
+                BusyMessage = "Checking for crew members...";
 
                 // step 1: remove existing team members
                 var crewMembers = await readContext.CrewMembers.ToListAsync();
@@ -741,8 +739,8 @@ namespace Cyrodor.Client.ViewModels
             // For a timestamp followed by "/" and a duration, only the part before the slash is
             // kept. An empty string throws FormatException, which ends the weather step for all
             // entries.
-            var onlyDateArray = jsonDate.Split('/')[0];
-            return DateTimeOffset.Parse(onlyDateArray, null, System.Globalization.DateTimeStyles.RoundtripKind).LocalDateTime;
+            var dateString = jsonDate.Split('/')[0];
+            return DateTimeOffset.Parse(dateString, null, System.Globalization.DateTimeStyles.RoundtripKind).LocalDateTime;
         }
         
         private async Task GetDeviceInfoAsync()

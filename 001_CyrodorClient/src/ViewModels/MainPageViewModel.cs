@@ -75,9 +75,9 @@ public class MainPageViewModel : INotifyPropertyChanged
     public async Task<bool> VerifyVersion()
     {
         await using CyrodorReadContext readContext = await _readContext.CreateDbContextAsync();
-        var clientVersionCode = (await _apiLocationBasedConfigService.GetLocationValues(LoggedInEmployee.LocationId)).VersionCode;
+        var requiredVersionCode = (await _apiLocationBasedConfigService.GetLocationValues(LoggedInEmployee.LocationId)).VersionCode;
         var deviceVersionCode = Convert.ToInt32(VersionTracking.CurrentBuild);
-        return deviceVersionCode >= clientVersionCode;
+        return deviceVersionCode >= requiredVersionCode;
     }
 
     /// <summary>
@@ -127,11 +127,11 @@ public class MainPageViewModel : INotifyPropertyChanged
     {
         await using CyrodorReadContext jobEntryReadContext = await _readContext.CreateDbContextAsync();
 
-        var jobEntries = await jobEntryReadContext.Jobs.Where(i => i.Status == JobStatus.Active || i.Status == JobStatus.Paused).GroupBy(i => i.WorkOrderId).Select(group => group.First().WorkOrderId).ToListAsync();
-        ActiveJobIds = string.Join(", ", jobEntries.Select(i => i.ToString()));
+        var activeWorkOrderIds = await jobEntryReadContext.Jobs.Where(i => i.Status == JobStatus.Active || i.Status == JobStatus.Paused).GroupBy(i => i.WorkOrderId).Select(group => group.First().WorkOrderId).ToListAsync();
+        ActiveJobIds = string.Join(", ", activeWorkOrderIds.Select(i => i.ToString()));
         // Pending means Stopped or FailedToSubmit, whatever the status.
-        var pausedJobEntries = await jobEntryReadContext.Jobs.Where(i => i.Status == JobStatus.Stopped || i.FailedToSubmit).GroupBy(i => i.WorkOrderId).Select(group => group.First().WorkOrderId).ToListAsync();
-        PendingJobIds = string.Join(", ", pausedJobEntries.Select(i => i.ToString()));
+        var pendingWorkOrderIds = await jobEntryReadContext.Jobs.Where(i => i.Status == JobStatus.Stopped || i.FailedToSubmit).GroupBy(i => i.WorkOrderId).Select(group => group.First().WorkOrderId).ToListAsync();
+        PendingJobIds = string.Join(", ", pendingWorkOrderIds.Select(i => i.ToString()));
     }
 
 

@@ -108,7 +108,7 @@ public class MaterialViewModel : INotifyPropertyChanged
     /// </summary>
     private UnitOfMeasure GetUom()
     {
-        var returnValue = JobEntry?.Type switch
+        return JobEntry?.Type switch
         {
             Domain.Enums.JobType.Remove => UnitOfMeasure.Friction,
             Domain.Enums.JobType.Install => UnitOfMeasure.Length,
@@ -119,8 +119,6 @@ public class MaterialViewModel : INotifyPropertyChanged
             Domain.Enums.JobType.ReRun => UnitOfMeasure.Friction,
             _ => UnitOfMeasure.Friction,
         };
-
-        return returnValue;
     }
 
     public async Task<bool> SaveMaterial()

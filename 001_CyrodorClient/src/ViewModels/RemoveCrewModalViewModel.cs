@@ -148,8 +148,8 @@ public class RemoveCrewModalViewModel(ApiJobSubmissionService apiJobSubmissionSe
         if (location == null) return new LocationData(null, null);
 
         // Rounds to 8 decimal places, e.g. 45.123456789 becomes 45.12345679.
-        location.Latitude = Convert.ToDouble(Math.Round(location.Latitude, 8));
-        location.Longitude = Convert.ToDouble(Math.Round(location.Longitude, 8));
+        location.Latitude = Math.Round(location.Latitude, 8);
+        location.Longitude = Math.Round(location.Longitude, 8);
             
         return new LocationData(location.Latitude, location.Longitude);
     }

@@ -104,9 +104,9 @@ public class UpdateJobStatusConfirmModalViewModel : INotifyPropertyChanged
         var locationData = await GetLocationData();
         // Entries that are already paused or have an end time are left alone, so pausing twice
         // changes nothing.
-        var ans = await readContext.Jobs.Where(i => i.Status != JobStatus.Paused && i.WorkOrderId == workOrderId && i.EndTime == null).ToListAsync();
+        var jobsToPause = await readContext.Jobs.Where(i => i.Status != JobStatus.Paused && i.WorkOrderId == workOrderId && i.EndTime == null).ToListAsync();
         var pausedJobs = new List<ClientJobEntry>();
-        ans.ForEach((ClientJobEntry job) =>
+        jobsToPause.ForEach((ClientJobEntry job) =>
         {
             pausedJobs.Add(job.PauseJob(locationData));
         });
@@ -154,23 +154,23 @@ public class UpdateJobStatusConfirmModalViewModel : INotifyPropertyChanged
             
             // A crew member needs to acknowledge if they never have, or if their last
             // acknowledgement was before today.
-            var employeeRequiresAcknowdlgement = employees.Where(i => !i.LastHeatStressAcknowledgement.HasValue || i.LastHeatStressAcknowledgement.Value.Date < today).ToList();
+            var employeeRequiresAcknowledgement = employees.Where(i => !i.LastHeatStressAcknowledgement.HasValue || i.LastHeatStressAcknowledgement.Value.Date < today).ToList();
             
             
             // When someone must acknowledge, the method returns them without resuming or saving any
             // job; when the list ends up empty, the resume goes on below.
-            if (employeeRequiresAcknowdlgement.Any() && heatIndexIsHigherThanThreshold)
+            if (employeeRequiresAcknowledgement.Any() && heatIndexIsHigherThanThreshold)
             {
                 if (heatIndexWarning != null)
                 {
-                    employeesRequiringAcknowledgement = employeeRequiresAcknowdlgement;
+                    employeesRequiringAcknowledgement = employeeRequiresAcknowledgement;
                 }   
                 else
                 {
                     // A null result means no reading could be obtained. A non-null result below
                     // the threshold leaves the list empty.
-                    var ans = await HandleWeatherData();
-                    if (ans == null)
+                    var heatIndex = await HandleWeatherData();
+                    if (heatIndex == null)
                     {
                         // FirstAsync throws if no crew member is marked as logged in.
                         var currentEmployee = await readContext.CrewMembers.FirstAsync(i => i.IsLoggedIn);
@@ -198,7 +198,7 @@ public class UpdateJobStatusConfirmModalViewModel : INotifyPropertyChanged
                             // May through October inclusive.
                             if (month >= 5 && month <= 10)
                             {
-                                employeesRequiringAcknowledgement = employeeRequiresAcknowdlgement;
+                                employeesRequiringAcknowledgement = employeeRequiresAcknowledgement;
                             }
                             else
                             {
@@ -206,9 +206,9 @@ public class UpdateJobStatusConfirmModalViewModel : INotifyPropertyChanged
                             }
                         }
                     }
-                    else if(ans.HeatIndexValue >= ans.Threshold)
+                    else if(heatIndex.HeatIndexValue >= heatIndex.Threshold)
                     {
-                        employeesRequiringAcknowledgement = employeeRequiresAcknowdlgement;
+                        employeesRequiringAcknowledgement = employeeRequiresAcknowledgement;
                     }
                 }
 
@@ -221,9 +221,9 @@ public class UpdateJobStatusConfirmModalViewModel : INotifyPropertyChanged
         // updated and the new ones are inserted.
         jobs.ForEach((ClientJobEntry job) =>
         {
-            (ClientJobEntry, ClientJobEntry) repository = job.ResumeJob(locationData);
-            ClientJobEntry oldJob = repository.Item1;
-            ClientJobEntry newJob = repository.Item2;
+            (ClientJobEntry, ClientJobEntry) resumed = job.ResumeJob(locationData);
+            ClientJobEntry oldJob = resumed.Item1;
+            ClientJobEntry newJob = resumed.Item2;
             oldJobs.Add(oldJob);
             newJobs.Add(newJob);
         });
@@ -269,8 +269,8 @@ public class UpdateJobStatusConfirmModalViewModel : INotifyPropertyChanged
             return new LocationData(null, null);
         }
         // Round the latitude and longitude to 8 decimal places max
-        location.Latitude = Convert.ToDouble(Math.Round(location.Latitude, 8));
-        location.Longitude = Convert.ToDouble(Math.Round(location.Longitude, 8));
+        location.Latitude = Math.Round(location.Latitude, 8);
+        location.Longitude = Math.Round(location.Longitude, 8);
         return new LocationData(location.Latitude, location.Longitude);
     }
 

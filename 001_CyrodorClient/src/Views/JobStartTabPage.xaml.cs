@@ -53,7 +53,7 @@ public partial class JobStartTabPage
     {
         // Without a job type, a work order and selected crew the start fails at once, before any
         // answer or acknowledgement is stored.
-        ViewModel.GetSelectedJobType(ViewModel.SelectedJobTypeString ?? "Unknown");
+        ViewModel.SetSelectedJobType(ViewModel.SelectedJobTypeString ?? "Unknown");
         if (!ViewModel.CanStartJob)
         {
             await StartJob();
@@ -104,7 +104,7 @@ public partial class JobStartTabPage
         {
             if (ViewModel.JobStartQuestions.Any())
             {
-                ViewModel.GetSelectedJobType(ViewModel.SelectedJobTypeString);
+                ViewModel.SetSelectedJobType(ViewModel.SelectedJobTypeString);
                 var modal = _pageFactory.Get<JobQuestionModal, JobQuestionModalData>(
                     new JobQuestionModalData
                     {
