@@ -2,6 +2,7 @@ using Microsoft.EntityFrameworkCore;
 using Cyrodor.Client.Data.ApiServices;
 using Cyrodor.Client.Data.Contexts;
 using Cyrodor.Client.Data.Dtos;
+using Cyrodor.Client.Data.Enums;
 using Cyrodor.Client.Data.Models.Weather;
 using Cyrodor.Domain.Enums;
 using System.Globalization;
@@ -34,9 +35,9 @@ public class GetEmployeesNeedingHeatStressService(IDbContextFactory<CyrodorWrite
         var isAboveThreshold = currentHeatIndexData == null || (currentHeatIndexData.HeatIndexValue >= currentHeatIndexData.Threshold);
 
         var selectedCrewIds = crewMembers.Where(i => i.IsSelected).Select(i => i.Id).ToList();
-        var crewMembersWithoutAck = await readDbContext.CrewMembers.Where(i => selectedCrewIds.Contains(i.Id)).ToListAsync();
+        var selectedCrewMembers = await readDbContext.CrewMembers.Where(i => selectedCrewIds.Contains(i.Id)).ToListAsync();
         
-        var activeSelectedCrewMembers = crewMembersWithoutAck.Where(i => i.LastHeatStressAcknowledgement?.Date < today || i.LastHeatStressAcknowledgement == null).ToList();
+        var activeSelectedCrewMembers = selectedCrewMembers.Where(i => i.LastHeatStressAcknowledgement?.Date < today || i.LastHeatStressAcknowledgement == null).ToList();
 
         // if no crew selected or it's not above threshold, return empty
         if (activeSelectedCrewMembers.Count == 0 || (!isAboveThreshold && hasCurrentAlertsBeenStored))
@@ -91,7 +92,7 @@ public class GetEmployeesNeedingHeatStressService(IDbContextFactory<CyrodorWrite
         }
 
         //If the logged in employee belongs to an excluded location, then return an empty list.
-        if ((await readDbContext.CrewMembers.FirstAsync(i => i.IsLoggedIn)).LocationId is 28 or 31)
+        if ((await readDbContext.CrewMembers.FirstAsync(i => i.IsLoggedIn)).LocationId is (int)CyrodorLocation.AntigoWI or (int)CyrodorLocation.WausauWI)
         {
             return [];
         }

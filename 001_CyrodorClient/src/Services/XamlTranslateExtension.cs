@@ -14,14 +14,12 @@ public class XamlTranslateExtension : IMarkupExtension<BindingBase>
     public BindingBase ProvideValue(IServiceProvider serviceProvider)
     {
         
-        var binding = new Binding
+        return new Binding
         {
             Mode = BindingMode.OneWay,
             Path = "[" + Name + "]",
             Source = LocalizationResourceManager.Instance
         };
-        
-       return binding;
     }
 
     object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider)

@@ -32,11 +32,6 @@ namespace Android.OS
 {
     public static class Build
     {
-        /// <summary>
-        /// Android 8 and later answer "unknown" to apps.
-        /// </summary>
-        public static string Serial => "unknown";
-
         public static class VERSION
         {
             public static BuildVersionCodes SdkInt => (BuildVersionCodes)DeviceHost.Facts.SdkInt;
@@ -47,7 +42,8 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        O = 26
+        O = 26,
+        UpsideDownCake = 34
     }
 
     public class Bundle

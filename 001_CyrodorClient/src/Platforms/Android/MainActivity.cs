@@ -52,8 +52,6 @@ public class MainActivity : MauiAppCompatActivity
     {
         GetNextPermission();
 
-        var serial = Build.Serial;
-        
         var loggedInEmployee = GetLoggedInEmployee().Result;
         if (loggedInEmployee == null)
         {

@@ -74,9 +74,9 @@ public class AutomaticLogoutService : global::Android.App.Service
             })
         {
             // Get last working time from settings
-            var lastJob = settings?.LastJobEndTime;
-            if (lastJob != null &&
-                DateTime.Now - lastJob.Value >= LogoutThreshold)
+            var lastJobEndTime = settings?.LastJobEndTime;
+            if (lastJobEndTime != null &&
+                DateTime.Now - lastJobEndTime.Value >= LogoutThreshold)
             {
                 // Log the employee out
                 employee = employee.Logout();

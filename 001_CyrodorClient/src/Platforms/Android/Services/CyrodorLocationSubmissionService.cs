@@ -27,10 +27,10 @@ public class CyrodorLocationSubmissionService : global::Android.App.Service
     public override void OnCreate()
     {
         base.OnCreate();
-        if ((int) global::Android.OS.Build.VERSION.SdkInt < 26) return;
+        if (Build.VERSION.SdkInt < BuildVersionCodes.O) return;
 
         CreateChannel();
-        if ((int) global::Android.OS.Build.VERSION.SdkInt < 34) StartForeground(NotificationCreator.GetNotificationId(), NotificationCreator.GetNotification(this));
+        if (Build.VERSION.SdkInt < BuildVersionCodes.UpsideDownCake) StartForeground(NotificationCreator.GetNotificationId(), NotificationCreator.GetNotification(this));
         else StartForeground(NotificationCreator.GetNotificationId(), NotificationCreator.GetNotification(this), ForegroundService.TypeLocation);
     }
 

@@ -81,10 +81,10 @@ public class CyrodorLocationTrackingService : Service, ILocationListener
         // One timer for the whole process, however often the service is started
         if (loggedInUser != null && !_timerRunning)
         {
-            var systemConfigRequestInteval = await context.SystemConfig.FirstAsync(i => i.Name.Equals("LocationRequestInterval"));
+            var systemConfigRequestInterval = await context.SystemConfig.FirstAsync(i => i.Name.Equals("LocationRequestInterval"));
             var systemConfigRequestDistance = await context.SystemConfig.FirstAsync(i => i.Name.Equals("LocationRequestDistance"));
 
-            var requestInterval = Convert.ToInt32(systemConfigRequestInteval?.Value);
+            var requestInterval = Convert.ToInt32(systemConfigRequestInterval?.Value);
             var requestDistance = Convert.ToInt32(systemConfigRequestDistance?.Value);
 
             LocationManager.RequestLocationUpdates(LocationManager.GpsProvider, requestInterval, requestDistance, this);
@@ -126,7 +126,7 @@ public class CyrodorLocationTrackingService : Service, ILocationListener
 
         if (loggedInUser != null) 
         {
-            var jobDetails = await contextRead.Jobs.FirstOrDefaultAsync(i => i.EmployeeId == loggedInUser.Id && ((int)i.Status == (int)JobStatus.Paused || (int)i.Status == (int)JobStatus.Active));
+            var jobDetails = await contextRead.Jobs.FirstOrDefaultAsync(i => i.EmployeeId == loggedInUser.Id && (i.Status == JobStatus.Paused || i.Status == JobStatus.Active));
 
             var locationTracking = new ClientLocationTracking()
             {

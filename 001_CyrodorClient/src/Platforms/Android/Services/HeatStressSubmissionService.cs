@@ -52,9 +52,9 @@ public class HeatStressSubmissionService : Service
             // One timer for the whole process, however often the service is started
             if (hasCrew && !_timerRunning)
             {
-                var minutes = await read.SystemConfig.FirstAsync(i => i.Name.Equals("JobSubmitInterval"));
+                var config = await read.SystemConfig.FirstAsync(i => i.Name.Equals("JobSubmitInterval"));
                 _timerRunning = true;
-                Device.StartTimer(TimeSpan.FromMinutes(Convert.ToInt32(minutes.Value)),
+                Device.StartTimer(TimeSpan.FromMinutes(Convert.ToInt32(config.Value)),
                     () =>
                     {
                         SubmitHeatStressData();
